@@ -19,7 +19,7 @@ using System.Globalization;
 
 namespace BrireNo.Update
 {
-    public class AppUpdater
+    public class Class1
     {
         public static IBrireNoApp UpdateVaLoadDLL(string fileNameTxt)
         {

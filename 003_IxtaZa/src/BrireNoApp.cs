@@ -1,6 +1,6 @@
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Runtime;
-using IxtaZa.Contracts;
+using BrireNo.Contracts;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -21,7 +21,7 @@ namespace BrireNo.Loader35
             {
                 _app = Update.Class1.UpdateVaLoadDLL(fileNameActiveTxt);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 // Exceptions are caught so a failed load shows a dialog instead of stopping the
                 // program's startup.

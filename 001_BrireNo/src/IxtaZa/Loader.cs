@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.ApplicationServices;
-using IxtaZa.Contracts;
+using BrireNo.Contracts;
 
 namespace IxtaZa
 {
@@ -87,7 +87,7 @@ public class Loader : IExtensionApplication
 			}
 			Autodesk.AutoCAD.ApplicationServices.Core.Application.ShowAlertDialog(msg);
 		}
-		catch (Exception ex)
+		catch (System.Exception ex)
 		{
 			Autodesk.AutoCAD.ApplicationServices.Core.Application.ShowAlertDialog(ex.ToString());
 		}

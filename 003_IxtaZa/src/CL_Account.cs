@@ -131,7 +131,7 @@ namespace IxtaZa
 
                 // The timeout is 10000 ms, so a dead server costs at most about 10 s here. A null
                 // reply is treated as a network failure.
-                JObject loginResult = api.POST(config.LoginUrl, data, 10000);
+                JObject loginResult = global::BrireNo.Update.Class1.POST(config.LoginUrl, data, 10000);
 
                 if (loginResult == null)
                 {
@@ -209,7 +209,7 @@ namespace IxtaZa
                 Dictionary<string, string> data = new Dictionary<string, string>();
                 data["token"] = refreshTokenJWT;
 
-                JObject loginResult = api.POST(config.RefreshUrl, data, 10000);
+                JObject loginResult = global::BrireNo.Update.Class1.POST(config.RefreshUrl, data, 10000);
 
                 if (loginResult == null)
                 {

@@ -548,5 +548,34 @@ namespace IxtaZa {
                 trans.Commit();
             }
         }
+
+        /// <summary>
+        /// A polyline through the points (plan, at the first point's Z), not added to the drawing.
+        /// </summary>
+        public static Polyline PL_AO(List<Point3d> pts, bool closed)
+        {
+            if (pts == null || pts.Count < 2) return null;
+            Polyline pl = new Polyline();
+            for (int i = 0; i < pts.Count; i++)
+            {
+                pl.AddVertexAt(i, new Point2d(pts[i].X, pts[i].Y), 0, 0, 0);
+            }
+            pl.Closed = closed;
+            pl.Elevation = pts[0].Z;
+            return pl;
+        }
+
+        /// <summary>
+        /// Draws the rectangle with opposite corners p1 and p2 into the current space, on the
+        /// layer (created when missing) and in the colour given.
+        /// </summary>
+        public static void PL_HCN(Transaction tr, Database db, Point3d p1, Point3d p2, short mau, string layer)
+        {
+            Functions.TaoLayerNeuChuaCo(tr, db, layer, mau);
+            Polyline pl = PL_AO(new List<Point3d> { p1, new Point3d(p2.X, p1.Y, p1.Z), p2, new Point3d(p1.X, p2.Y, p1.Z) }, true);
+            pl.Layer = layer;
+            pl.ColorIndex = mau;
+            Functions.DrawEntity(pl, tr, db);
+        }
     }
 }

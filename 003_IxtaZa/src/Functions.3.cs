@@ -47,7 +47,7 @@ namespace IxtaZa
                 {
                     data1diem ketqua = ListaDiem1Ben[i];
                     // tạo cell dòng data
-                    Functions.CL_Ve.PL_HCN(tr, db, pt1, pt2, 4, "hk_table_CD_KC");
+                    CL_Ve.PL_HCN(tr, db, pt1, pt2, 4, "hk_table_CD_KC");
                     Point3d middle_point = Functions.TrungDiemGiuaHaiDiem(pt1, pt2);
                     // nội dung data
                     string content_KC = "?";
@@ -88,7 +88,7 @@ namespace IxtaZa
                 {
                     data1diem ketqua = ListaDiem1Ben[i];
                     // tạo cell dòng data
-                    Functions.CL_Ve.PL_HCN(tr, db, pt1, pt2, 4, "hk_table_CD_KC");
+                    CL_Ve.PL_HCN(tr, db, pt1, pt2, 4, "hk_table_CD_KC");
 
                     // nội dung data
                     string content_KC = "?";
@@ -130,7 +130,7 @@ namespace IxtaZa
                 // The title spans all columns, numCols * colWidth in total, in the drawing
                 // direction.
                 Point3d titlePt2 = new Point3d(insertPt.X + numCols * colWidth * dir, offsetY - rowHeight, 0);
-                Functions.CL_Ve.PL_HCN(tr, db, titlePt1, titlePt2, 4, "hk_table_CD_KC");
+                CL_Ve.PL_HCN(tr, db, titlePt1, titlePt2, 4, "hk_table_CD_KC");
                 Point3d middlePT = Functions.TrungDiemGiuaHaiDiem(titlePt1, titlePt2);// điêm giữa cho dòng text
 
                 Functions.DBText(tr, db, tableTitle, middlePT, fontSize, 4, "hk_table_CD_KC", "Hk_text_style_Arial", "Arial");
@@ -147,7 +147,7 @@ namespace IxtaZa
                 {
                     Point3d cellPt1 = new Point3d(insertPt.X + col * colWidth * dir, insertPt.Y, 0);
                     Point3d cellPt2 = new Point3d(cellPt1.X + colWidth * dir, cellPt1.Y - rowHeight, 0);
-                    Functions.CL_Ve.PL_HCN(tr, db, cellPt1, cellPt2, 4, "hk_table_CD_KC");
+                    CL_Ve.PL_HCN(tr, db, cellPt1, cellPt2, 4, "hk_table_CD_KC");
 
                     Point3d middlePT = Functions.TrungDiemGiuaHaiDiem(cellPt1, cellPt2);// điêm giữa cho dòng text
 
@@ -166,7 +166,7 @@ namespace IxtaZa
                     {
                         Point3d cellPt1 = new Point3d(insertPt.X + col * colWidth * dir, dataStartY - row * rowHeight, 0);
                         Point3d cellPt2 = new Point3d(cellPt1.X + colWidth * dir, cellPt1.Y - rowHeight, 0);
-                        Functions.CL_Ve.PL_HCN(tr, db, cellPt1, cellPt2, 4, "hk_table_CD_KC");
+                        CL_Ve.PL_HCN(tr, db, cellPt1, cellPt2, 4, "hk_table_CD_KC");
 
                         // Cells outside the bounds of rowData still get a border but no text. This
                         // lets numRows and numCols be larger than the array.
@@ -195,7 +195,7 @@ namespace IxtaZa
                 Point3d titlePt1 = new Point3d(insertPt.X, offsetY, 0);
                 Point3d titlePt2 = new Point3d(insertPt.X + numCols * colWidth * dir, offsetY - rowHeight, 0);
 
-                Functions.CL_Ve.PL_HCN(tr, db, titlePt1, titlePt2, 4, "hk_table_CD_KC");
+                CL_Ve.PL_HCN(tr, db, titlePt1, titlePt2, 4, "hk_table_CD_KC");
                 Point3d middlePT = Functions.TrungDiemGiuaHaiDiem(titlePt1, titlePt2);
                 // The title text is 1.5 times the body font size, but it sits in a row of the same
                 // rowHeight.
@@ -216,7 +216,7 @@ namespace IxtaZa
                     Point3d cellPt1 = new Point3d(insertPt.X + col * colWidth * dir, offsetY, 0);
                     Point3d cellPt2 = new Point3d(cellPt1.X + colWidth * dir, cellPt1.Y - rowHeight, 0);
 
-                    Functions.CL_Ve.PL_HCN(tr, db, cellPt1, cellPt2, 4, "hk_table_CD_KC");
+                    CL_Ve.PL_HCN(tr, db, cellPt1, cellPt2, 4, "hk_table_CD_KC");
                     Point3d middlePT = Functions.TrungDiemGiuaHaiDiem(cellPt1, cellPt2);
                     Functions.DBText(tr, db, headers[col], middlePT, fontSize, 4, "hk_table_CD_KC", "Hk_text_style_Arial", "Arial");
                 }
@@ -236,7 +236,7 @@ namespace IxtaZa
                         Point3d cellPt1 = new Point3d(insertPt.X + col * colWidth * dir, offsetY - row * rowHeight, 0);
                         Point3d cellPt2 = new Point3d(cellPt1.X + colWidth * dir, cellPt1.Y - rowHeight, 0);
 
-                        Functions.CL_Ve.PL_HCN(tr, db, cellPt1, cellPt2, 4, "hk_table_CD_KC");
+                        CL_Ve.PL_HCN(tr, db, cellPt1, cellPt2, 4, "hk_table_CD_KC");
 
                         // When rowData is smaller than numRows × numCols, the extra cells are
                         // drawn empty.
@@ -282,7 +282,7 @@ namespace IxtaZa
                 Point3d titlePt1 = new Point3d(insertPt.X, offsetY, 0);
                 Point3d titlePt2 = new Point3d(insertPt.X + totalWidth * dir, offsetY - rowHeight, 0);
 
-                Functions.CL_Ve.PL_HCN(tr, db, titlePt1, titlePt2, 4, "hk_table_CD_KC");
+                CL_Ve.PL_HCN(tr, db, titlePt1, titlePt2, 4, "hk_table_CD_KC");
                 Point3d middlePT = Functions.TrungDiemGiuaHaiDiem(titlePt1, titlePt2);
                 Functions.DBText(tr, db, tableTitle, middlePT, fontSize * 1.5, 4, "hk_table_CD_KC", "Hk_text_style_Arial", "Arial");
                 offsetY -= rowHeight;
@@ -300,7 +300,7 @@ namespace IxtaZa
                     Point3d cellPt1 = new Point3d(offsetX, offsetY, 0);
                     Point3d cellPt2 = new Point3d(offsetX + w * dir, offsetY - rowHeight, 0);
 
-                    Functions.CL_Ve.PL_HCN(tr, db, cellPt1, cellPt2, 4, "hk_table_CD_KC");
+                    CL_Ve.PL_HCN(tr, db, cellPt1, cellPt2, 4, "hk_table_CD_KC");
                     Point3d middlePT = Functions.TrungDiemGiuaHaiDiem(cellPt1, cellPt2);
                     Functions.DBText(tr, db, headers[col], middlePT, fontSize, 4, "hk_table_CD_KC", "Hk_text_style_Arial", "Arial");
                     offsetX += w * dir;
@@ -321,7 +321,7 @@ namespace IxtaZa
                         Point3d cellPt1 = new Point3d(offsetX, offsetY - row * rowHeight, 0);
                         Point3d cellPt2 = new Point3d(offsetX + w * dir, cellPt1.Y - rowHeight, 0);
 
-                        Functions.CL_Ve.PL_HCN(tr, db, cellPt1, cellPt2, 4, "hk_table_CD_KC");
+                        CL_Ve.PL_HCN(tr, db, cellPt1, cellPt2, 4, "hk_table_CD_KC");
 
                         string cellText =
                             (row < rowData.GetLength(0) && col < rowData.GetLength(1))

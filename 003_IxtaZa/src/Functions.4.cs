@@ -5,8 +5,6 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Windows;
-using HTTT1;
-using NorraliaBS.Commands;
 using OfficeOpenXml;
 using System;
 using System.Collections.Generic;
@@ -25,11 +23,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using static IxtaZa.Functions;
-using static IxtaZa.Myform_PhanCongCongViec;
-using static IxtaZa.Myform_TachDoiTuong;
-using static IxtaZa.Myform_XuatCSV_Ngang;
-using static IxtaZa.MyForm_PlotManager;
-using static BrireNo.MyForm_NhapLyTrinh;
 using Application = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using BlockTable = Autodesk.AutoCAD.DatabaseServices.BlockTable;
 using BlockTableRecord = Autodesk.AutoCAD.DatabaseServices.BlockTableRecord;
@@ -40,7 +33,6 @@ using Line = Autodesk.AutoCAD.DatabaseServices.Line;
 using MText = Autodesk.AutoCAD.DatabaseServices.MText;
 using Polyline = Autodesk.AutoCAD.DatabaseServices.Polyline;
 using Region = Autodesk.AutoCAD.DatabaseServices.Region;
-using static IxtaZa.Myform_BaoTableVL;
 
 namespace IxtaZa
 {

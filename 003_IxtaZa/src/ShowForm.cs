@@ -4,7 +4,6 @@ using IxtaZa.Contracts;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Windows.Forms;
-using static IxtaZa.CL_ThuocTinh;
 
 
 

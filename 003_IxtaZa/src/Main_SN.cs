@@ -16,7 +16,7 @@ namespace IxtaZa
             // returned and nothing is drawn.
             if(ListPT_RanhGioi_BeMatTK == null || ListPT_RanhGioi_BeMatTK.Count < 3)
             {
-                System.Windows.MessageBox.Show("Không tìm thấy danh sách điểm để tạo lưới tam giác. \nVui lòng kiểm tra lại dữ liệu đầu vào.", "Không tìm thấy danh sách điểm", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning);
+                System.Windows.Forms.MessageBox.Show("Không tìm thấy danh sách điểm để tạo lưới tam giác. \nVui lòng kiểm tra lại dữ liệu đầu vào.", "Không tìm thấy danh sách điểm", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
                 return mtSurfaces;
             }           
             List<TamGiac> dsTamGiac = Functions_SN.TaoListTamGiac(ListPT_RanhGioi_BeMatTK, ListPT_RanhGioi_TayLuyTK_GiaoBeMatTN, true);

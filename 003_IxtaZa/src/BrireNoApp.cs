@@ -32,7 +32,7 @@ namespace IxtaZa
     { "token", CL_Credential.Load(config.CredentialKey) }
 };
 
-                JObject check = api.POST("https://updates.example/api/check-version.php", param, 10000);
+                JObject check = global::BrireNo.Update.Class1.POST("https://updates.example/api/check-version.php", param, 10000);
 
                 if (check == null)
                 {

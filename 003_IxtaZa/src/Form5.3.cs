@@ -387,6 +387,12 @@ namespace IxtaZa
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 {
                     Autodesk.AutoCAD.ApplicationServices.Core.Application.SetSystemVariable("SNAPMODE", 0);
+                    CL_Xrecord.SaveList_Layers(db, ed, "SYVENIX_Layers_BMTN");
+                    listBox1.Items.Clear();
+                    foreach (var layer in CL_Xrecord.LoadStringArrayWithKey("SYVENIX_Layers_BMTN"))
+                    {
+                        listBox1.Items.Add(layer.ToString());
+                    }
                     tr.Commit();
                 }
             }

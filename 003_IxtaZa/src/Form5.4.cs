@@ -506,7 +506,7 @@ namespace IxtaZa
                     if (comboBox1.Text == "0.00") kc = 2;
                     if (comboBox1.Text == "0.000") kc = 3;
                     //xử lý tạo bảng
-                    Export_SN.XuatExcelDonGian(cells, nodes, checkBox3.Checked, checkBox2.Checked, kc);
+                    Export_SN.XuatExcelDonGian(cells, nodes, checkBox2.Checked, checkBox3.Checked, kc);
                     trans.Commit();
                 }
             }

@@ -15,6 +15,7 @@ using Autodesk.AutoCAD;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Management;
+using Region = Autodesk.AutoCAD.DatabaseServices.Region;
 namespace IxtaZa
 {
     public partial class Form5: Form

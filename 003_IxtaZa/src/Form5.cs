@@ -439,7 +439,8 @@ namespace IxtaZa
                                 }
                                 // The natural mesh uses the raw points, while the design mesh uses
                                 // the snapped list plus the slope-toe points.
-                                Main_SN.TaoLuoiTamGiac(tr, ed, _btnName, _colorIndex, _points, null);
+                                List<ObjectId> _faceIds = Main_SN.TaoLuoiTamGiac(tr, ed, _btnName, _colorIndex, _points, null);
+                                ThemBeMatVaoTreeView(tr, false, "TAMGIAC", $"Tam giác ({_faceIds.Count})", _faceIds);
                             }
                             else if (radioButton4.Checked)
                             {
@@ -455,7 +456,8 @@ namespace IxtaZa
                                         }
                                     }
                                 }
-                                Main_SN.TaoLuoiTamGiac(tr, ed, _btnName, _colorIndex, _points_processed, _points_thietke);
+                                List<ObjectId> _faceIds = Main_SN.TaoLuoiTamGiac(tr, ed, _btnName, _colorIndex, _points_processed, _points_thietke);
+                                ThemBeMatVaoTreeView(tr, true, "TAMGIAC", $"Tam giác ({_faceIds.Count})", _faceIds);
                             }
                         }
                         else if (comboBox2.SelectedItem == "Đường đồng mức")
@@ -478,6 +480,7 @@ namespace IxtaZa
                             if (_TayLuy != null) _TayLuy.Layer = layer;
                             if (_TayLuy != null) Functions.DrawEntity(_TayLuy, tr, db);
                             else ed.WriteMessage("\n chân tay luy = null");
+                            if (_TayLuy != null) ThemBeMatVaoTreeView(tr, true, "TALUY", "Chân taluy PL3D", new List<ObjectId> { _TayLuy.ObjectId });
                             // The new layer name is saved in the drawing so that label9, and with
                             // it the design-point filter above, picks it up on the next run.
                             CL_Xrecord.Save_Text_WithKey_NoSelect(db, ed, layer, "SYVENIX_Layers_ChanTaLuy");
@@ -492,6 +495,7 @@ namespace IxtaZa
                     }
                 }
             }
+            XayLaiTreeView();
             ed.Regen();
         }
     }

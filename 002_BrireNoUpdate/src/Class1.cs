@@ -287,7 +287,7 @@ namespace BrireNo.Update
 
         private static bool IsInsideFolder(string rootDir, string fullPath)
         {
-            string root = Path.GetFullPath(rootDir).TrimEnd('\\', '/') + "\\";
+            string root = Path.GetFullPath(rootDir).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             return Path.GetFullPath(fullPath).StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
 

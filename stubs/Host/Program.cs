@@ -38,6 +38,11 @@ namespace AcadHost
                 while ((l = stdin.ReadLine()) != null) lines.Add(l);
                 lines.CompleteAdding();
             }) { IsBackground = true }.Start();
+            // As AutoCAD does, the commands of an assembly a plug-in loads itself (a loader's tool DLL) are registered too.
+            AppDomain.CurrentDomain.AssemblyLoad += (s, e) =>
+            {
+                if (e.LoadedAssembly.GetReferencedAssemblies().Any(r => r.Name == "Autodesk.AutoCAD")) RegisterCommands(e.LoadedAssembly);
+            };
             Application.DocumentManager.Open(Path.GetFullPath(args[0]));
             foreach (var dll in args.Skip(1)) NetLoad(Path.GetFullPath(dll));
 
@@ -71,19 +76,7 @@ namespace AcadHost
         {
             try
             {
-                Type[] types;
-                try { types = Assembly.LoadFrom(path).GetTypes(); }
-                catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-                foreach (var t in types)
-                {
-                    foreach (var m in t.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance | BindingFlags.DeclaredOnly))
-                        foreach (var a in m.GetCustomAttributesData().Where(a => a.AttributeType == typeof(CommandMethodAttribute)))
-                        {
-                            var name = (string)a.ConstructorArguments[a.ConstructorArguments.Count > 1 ? 1 : 0].Value;
-                            var method = m;
-                            commands[name] = () => method.Invoke(method.IsStatic ? null : Instance(method.DeclaringType), null);
-                        }
-                }
+                var types = RegisterCommands(Assembly.LoadFrom(path));
                 foreach (var t in types.Where(t => typeof(IExtensionApplication).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface))
                 {
                     var app = (IExtensionApplication)Activator.CreateInstance(t);
@@ -95,6 +88,26 @@ namespace AcadHost
             {
                 Console.WriteLine("Cannot load assembly. Error details: " + e);
             }
+        }
+
+        // Every [CommandMethod] of an assembly; a name already registered keeps its first method.
+        static Type[] RegisterCommands(Assembly asm)
+        {
+            Type[] types;
+            try { types = asm.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+            foreach (var t in types)
+            {
+                foreach (var m in t.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+                    foreach (var a in m.GetCustomAttributesData().Where(a => a.AttributeType == typeof(CommandMethodAttribute)))
+                    {
+                        var name = (string)a.ConstructorArguments[a.ConstructorArguments.Count > 1 ? 1 : 0].Value;
+                        var method = m;
+                        if (!commands.ContainsKey(name))
+                            commands[name] = () => method.Invoke(method.IsStatic ? null : Instance(method.DeclaringType), null);
+                    }
+            }
+            return types;
         }
 
         // One instance per declaring type, made at its first command, as AutoCAD does.

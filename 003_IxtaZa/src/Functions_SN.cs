@@ -287,7 +287,14 @@ namespace IxtaZa
                 for (double t = buoc; t <= tMax + buoc; t += buoc)
                 {
                     double ft = f(t);
-                    if (double.IsNaN(ft)) break;
+                    bool ngoaiLuoi = double.IsNaN(ft);
+                    if (ngoaiLuoi)
+                    {
+                        // Điểm dò ra ngoài lưới: thu hẹp giữa t tốt cuối cùng và t tới mép lưới, xét điểm ở mép.
+                        double lo = tTruoc, hi = t;
+                        for (int k = 0; k < 40; k++) { double mid = (lo + hi) / 2; if (double.IsNaN(f(mid))) hi = mid; else lo = mid; }
+                        t = lo; ft = f(t);
+                    }
                     if (Math.Sign(ft) != Math.Sign(f0))
                     {
                         double lo = tTruoc, hi = t;
@@ -299,6 +306,7 @@ namespace IxtaZa
                         tGap = (lo + hi) / 2;
                         break;
                     }
+                    if (ngoaiLuoi) break;
                     tTruoc = t;
                 }
                 if (tGap == null) continue;

@@ -2,7 +2,7 @@
 // mono AcadHost.exe <drawing file> <dll>...  opens the drawing, loads each DLL as NETLOAD does
 // (Initialize of each IExtensionApplication, every [CommandMethod] name), then runs the commands typed
 // on standard input at a "Command: " prompt. Prompts inside a command read the following lines.
-// SAVE saves; QUIT or end of input saves and ends. A Windows Forms message loop keeps modeless windows alive.
+// SAVE saves; MOVE moves objects, as AutoCAD's own command; QUIT or end of input saves and ends. A Windows Forms message loop keeps modeless windows alive.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -12,7 +12,9 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 
 namespace AcadHost
@@ -125,6 +127,7 @@ namespace AcadHost
             var doc = Application.DocumentManager.MdiActiveDocument;
             Action run;
             if (name.Equals("SAVE", StringComparison.OrdinalIgnoreCase)) run = doc.Save;
+            else if (name.Equals("MOVE", StringComparison.OrdinalIgnoreCase)) run = () => Move(doc);
             else if (!commands.TryGetValue(name, out run))
             {
                 Console.WriteLine("Unknown command \"" + name.ToUpperInvariant() + "\".  Press F1 for help.");
@@ -134,6 +137,35 @@ namespace AcadHost
             catch (System.Exception e) { Console.WriteLine("Unhandled exception: " + (e.InnerException ?? e)); }
             doc.RaiseCommandEnded(name.ToUpperInvariant());
             return true;
+        }
+
+        // AutoCAD's MOVE: the pick-first set, or the objects selected now (made the pick-first set, as clicking them
+        // before the command would), moved from the base point to the second point; the pick-first set is cleared after, or on cancel.
+        static void Move(Document doc)
+        {
+            Editor ed = doc.Editor;
+            try
+            {
+                PromptSelectionResult sel = ed.SelectImplied();
+                if (sel.Status != PromptStatus.OK)
+                {
+                    sel = ed.GetSelection(null);
+                    if (sel.Status != PromptStatus.OK) return;
+                    ed.SetImpliedSelection(sel.Value.Cast<SelectedObject>().Select(o => o.ObjectId).ToArray());
+                }
+                PromptPointResult from = ed.GetPoint(new PromptPointOptions("\nSpecify base point:"));
+                if (from.Status != PromptStatus.OK) return;
+                PromptPointResult to = ed.GetPoint(new PromptPointOptions("\nSpecify second point:"));
+                if (to.Status != PromptStatus.OK) return;
+                using (doc.LockDocument())
+                using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
+                {
+                    foreach (SelectedObject o in sel.Value)
+                        ((Entity)tr.GetObject(o.ObjectId, OpenMode.ForWrite)).TransformBy(Matrix3d.Displacement(to.Value - from.Value));
+                    tr.Commit();
+                }
+            }
+            finally { ed.SetImpliedSelection(new ObjectId[0]); }
         }
 
         static void Quit()

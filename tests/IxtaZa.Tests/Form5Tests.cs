@@ -273,22 +273,28 @@ namespace IxtaZa.Tests
         public void Leader_FollowsNodeBlock_AfterMove_OnlyForPickedBlocks()
         {
             Document doc = Mo(BanVeKhoiLuong());
+            string banVe = doc.Name;
             try
             {
-                Form5 f = MoForm();
-                var khoi = Lay<BlockReference, ObjectId>(doc, "SYVENIX_Layer_Node_Block", b => b.ObjectId)
-                    .Select(id => (id, info: DocEnt<Dictionary<string, object>>(doc, id, "SYVENIX_DiemCanCuBlockNode")))
+                var khoi = Lay<BlockReference, string>(doc, "SYVENIX_Layer_Node_Block", b => b.Handle.ToString())
+                    .Select(handle => (handle, info: DocEnt<Dictionary<string, object>>(doc, Id(doc, handle), "SYVENIX_DiemCanCuBlockNode")))
                     .Where(k => k.info != null).Take(2).ToList();
                 Assert.Equal(2, khoi.Count);
                 Point2d DinhDau(int i) => Lay(doc, khoi[i].info["handle_leader"].ToString(), e => ((Polyline)e).GetPoint2dAt(0));
                 Point2d truoc0 = DinhDau(0), truoc1 = DinhDau(1);
+                AcAp.DocumentManager.CloseActive();
 
-                doc.Editor.SetImpliedSelection(new[] { khoi[0].id });
-                Sua(doc, tr =>
+                // The README's start: the host with the loader, HKN, then AutoCAD's MOVE on one block; end of input saves.
+                string thuMuc = Path.GetDirectoryName(typeof(Form5).Assembly.Location);
+                var psi = new System.Diagnostics.ProcessStartInfo("mono", $"\"{Path.Combine(thuMuc, "AcadHost.exe")}\" \"{banVe}\" \"{Path.Combine(thuMuc, "IxtaZa.Loader.dll")}\"")
+                { UseShellExecute = false, RedirectStandardInput = true };
+                using (var host = System.Diagnostics.Process.Start(psi))
                 {
-                    foreach (var k in khoi) ((Entity)tr.GetObject(k.id, OpenMode.ForWrite)).TransformBy(Matrix3d.Displacement(new Vector3d(5, 3, 0)));
-                });
-                doc.RaiseCommandEnded("MOVE");
+                    host.StandardInput.Write($"HKN\nMOVE\n{khoi[0].handle}\n0,0\n5,3\n");
+                    host.StandardInput.Close();
+                    Assert.True(host.WaitForExit(60000));
+                }
+                doc = AcAp.DocumentManager.Open(banVe);
 
                 Assert.Equal(truoc0.X + 5, DinhDau(0).X, 6);
                 Assert.Equal(truoc0.Y + 3, DinhDau(0).Y, 6);

@@ -150,27 +150,41 @@ namespace IxtaZa.Tests
 
         // ------------------------------------------------------------ slope toe, contours
 
-        [Theory]
-        [InlineData(104.0, 6.0)] // fill, 1:1.5: 4 m high -> 6 m out
-        [InlineData(97.0, 3.0)]  // cut, 1:1.0: 3 m deep -> 3 m out
-        public void SlopeToe_MeetsNaturalGroundAtTheSlopeDistance(double zThietKe, double khoangCach)
+        [Fact]
+        public void SlopeToe_MeetsNaturalGroundAtTheSlopeDistance()
         {
             TrongBanVe((doc, tr) =>
             {
-                List<TamGiac> tn = Functions_SN.TaoListTamGiac(new List<Point3d> { P(-50, -50, 100), P(60, -50, 100), P(60, 60, 100), P(-50, 60, 100) }, null, true);
-                var bien = new List<Point3d> { P(0, 0, zThietKe), P(10, 0, zThietKe), P(10, 10, zThietKe), P(0, 10, zThietKe) };
-
-                Polyline3d r = Functions_SN.TaoDuong_TayLuy_Giao_MatTN(bien, true, 1.0, 1.5, tn, 2.5, true);
-                Functions.DrawEntity(r, tr, doc.Database);
-                List<Point3d> q = r.Cast<ObjectId>().Select(id => ((PolylineVertex3d)tr.GetObject(id, OpenMode.ForRead)).Position).ToList();
-
-                Assert.Equal(16, q.Count);
-                Assert.All(q, p =>
+                List<Point3d> DinhCua(Polyline3d r)
                 {
-                    Assert.Equal(100, p.Z, 9);
-                    double dx = Math.Max(0, Math.Max(-p.X, p.X - 10)), dy = Math.Max(0, Math.Max(-p.Y, p.Y - 10));
-                    Assert.Equal(khoangCach, Math.Sqrt(dx * dx + dy * dy), 9); // outside the square, at the slope's reach
-                });
+                    Functions.DrawEntity(r, tr, doc.Database);
+                    return r.Cast<ObjectId>().Select(id => ((PolylineVertex3d)tr.GetObject(id, OpenMode.ForRead)).Position).ToList();
+                }
+                List<TamGiac> tn = Functions_SN.TaoListTamGiac(new List<Point3d> { P(-50, -50, 100), P(60, -50, 100), P(60, 60, 100), P(-50, 60, 100) }, null, true);
+                // fill, 1:1.5: 4 m high -> 6 m out; cut, 1:1.0: 3 m deep -> 3 m out
+                foreach (var (zThietKe, khoangCach) in new[] { (104.0, 6.0), (97.0, 3.0) })
+                {
+                    var bien = new List<Point3d> { P(0, 0, zThietKe), P(10, 0, zThietKe), P(10, 10, zThietKe), P(0, 10, zThietKe) };
+                    List<Point3d> q = DinhCua(Functions_SN.TaoDuong_TayLuy_Giao_MatTN(bien, true, 1.0, 1.5, tn, 2.5, true));
+
+                    Assert.Equal(16, q.Count);
+                    Assert.All(q, p =>
+                    {
+                        Assert.Equal(100, p.Z, 9);
+                        double dx = Math.Max(0, Math.Max(-p.X, p.X - 10)), dy = Math.Max(0, Math.Max(-p.Y, p.Y - 10));
+                        Assert.Equal(khoangCach, Math.Sqrt(dx * dx + dy * dy), 9); // outside the square, at the slope's reach
+                    });
+                }
+
+                // Four corners, spaced 30 as button2 passes them, on a sloping mesh over 0..60: the first probe falls
+                // off the mesh, and the toe between the platform and the mesh's edge is still found.
+                var diemTN = new List<Point3d>();
+                for (int i = 0; i <= 6; i++) for (int j = 0; j <= 6; j++) diemTN.Add(P(i * 10, j * 10, 10 + 0.05 * i * 10 + 0.02 * j * 10));
+                var san = new List<Point3d> { P(15, 15, 11.5), P(45, 15, 11.5), P(45, 45, 11.8), P(15, 45, 11.8) };
+                List<Point3d> chan = DinhCua(Functions_SN.TaoDuong_TayLuy_Giao_MatTN(san, true, 1.0, 1.5, Functions_SN.TaoListTamGiac(diemTN, null, true), 30, true));
+                var mongDoi = new[] { P(14.484, 14.484, 11.014), P(45.759, 14.241, 12.573), P(46.004, 46.004, 13.220), P(14.836, 45.164, 11.645) };
+                Assert.Equal(4, chan.Count);
+                for (int k = 0; k < 4; k++) Assert.True(chan[k].DistanceTo(mongDoi[k]) < 0.01, chan[k].ToString());
             });
         }
 

@@ -2,7 +2,8 @@
 // mono AcadHost.exe <drawing file> <dll>...  opens the drawing, loads each DLL as NETLOAD does
 // (Initialize of each IExtensionApplication, every [CommandMethod] name), then runs the commands typed
 // on standard input at a "Command: " prompt. Prompts inside a command read the following lines.
-// SAVE saves; MOVE moves objects, as AutoCAD's own command; QUIT or end of input saves and ends. A Windows Forms message loop keeps modeless windows alive.
+// SAVE saves; MOVE moves objects, as AutoCAD's own command; QUIT or end of input saves and ends.
+// A Windows Forms message loop keeps modeless windows alive.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -287,15 +287,8 @@ namespace IxtaZa
                 for (double t = buoc; t <= tMax + buoc; t += buoc)
                 {
                     double ft = f(t);
-                    bool ngoaiLuoi = double.IsNaN(ft);
-                    if (ngoaiLuoi)
-                    {
-                        // Điểm dò ra ngoài lưới: thu hẹp giữa t tốt cuối cùng và t tới mép lưới, xét điểm ở mép.
-                        double lo = tTruoc, hi = t;
-                        for (int k = 0; k < 40; k++) { double mid = (lo + hi) / 2; if (double.IsNaN(f(mid))) hi = mid; else lo = mid; }
-                        t = lo; ft = f(t);
-                    }
-                    if (Math.Sign(ft) != Math.Sign(f0))
+                    // Điểm dò ra ngoài lưới cũng khép khoảng chia đôi: gặp mặt tự nhiên chỉ khi đầu kia còn trên lưới.
+                    if (double.IsNaN(ft) || Math.Sign(ft) != Math.Sign(f0))
                     {
                         double lo = tTruoc, hi = t;
                         for (int k = 0; k < 40; k++)
@@ -303,10 +296,9 @@ namespace IxtaZa
                             double mid = (lo + hi) / 2, fm = f(mid);
                             if (!double.IsNaN(fm) && Math.Sign(fm) == Math.Sign(f0)) lo = mid; else hi = mid;
                         }
-                        tGap = (lo + hi) / 2;
+                        if (!double.IsNaN(f(hi))) tGap = (lo + hi) / 2;
                         break;
                     }
-                    if (ngoaiLuoi) break;
                     tTruoc = t;
                 }
                 if (tGap == null) continue;

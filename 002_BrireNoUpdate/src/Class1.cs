@@ -33,10 +33,12 @@ namespace BrireNo.Update
             if (jsonCheckVersion == null)
             {
                 MessageBox.Show("Không kết nối được máy chủ cập nhật.");
+                return null;
             }
             if (jsonCheckVersion["success"] == null || (bool)jsonCheckVersion["success"] == false)
             {
                 MessageBox.Show(jsonCheckVersion["msg"] == null ? "Không kiểm tra được phiên bản." : jsonCheckVersion["msg"].ToString());
+                return null;
             }
 
 
@@ -52,10 +54,12 @@ namespace BrireNo.Update
                 if (jsonInfo == null)
                 {
                     MessageBox.Show("Không lấy được link tải file cài đặt msi");
+                    return null;
                 }
                 if (jsonInfo["success"] == null || (bool)jsonInfo["success"] == false)
                 {
                     MessageBox.Show(jsonInfo["msg"] == null ? "Không lấy được link tải file cài đặt msi." : jsonInfo["msg"].ToString());
+                    return null;
                 }
 
                 JObject appInfo = jsonInfo["app_info"] as JObject;

@@ -18,8 +18,8 @@ namespace IxtaZa
 
         /// <summary>
         /// Sends the token stored under config.CredentialKey. ThanhCong is false with a message
-        /// when there is no reply or success is missing or false. Only AutoCAD runtime exceptions
-        /// are caught here; others reach the caller.
+        /// when there is no reply, success is missing or false, or the check throws (a missing or
+        /// unparsable version, a network error).
         /// </summary>
         public static UpdateResult KiemTraCapNhat(UpdateConfig config)
         {
@@ -64,7 +64,7 @@ namespace IxtaZa
 
                 return result;
             }
-            catch (Autodesk.AutoCAD.Runtime.Exception ex)
+            catch (System.Exception ex)
             {
                 result.ThanhCong = false;
                 result.ThongBao = ex.Message;

@@ -573,6 +573,10 @@ namespace IxtaZa
                 }
             }
 
+            // The clones were only needed to build the bands.
+            foreach (Curve c in curveList)
+                c.Dispose();
+
             // 5. Union các Region trong một Block lại thành một Region.
             if (regionList.Count > 0)
             {
@@ -588,11 +592,6 @@ namespace IxtaZa
                     {
                         Region reg =
                             regionList[i];
-
-                        Functions.DrawEntity(
-                            reg,
-                            tr,
-                            db);
 
                         mainRegion.BooleanOperation(
                             BooleanOperationType.BoolUnite,
@@ -610,6 +609,8 @@ namespace IxtaZa
                         tr,
                         db,
                         ed);
+
+                mainRegion.Dispose();
 
                 // The outer boundary encloses every hole, so it has the largest area. With equal
                 // areas, the first one found wins.

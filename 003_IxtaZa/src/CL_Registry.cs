@@ -94,7 +94,7 @@ namespace IxtaZa
                     appKey.SetValue("DESCRIPTION", "Autocad");
                     appKey.SetValue("LOADCTRLS", 14, RegistryValueKind.DWord);
                     appKey.SetValue("MANAGED", 1, RegistryValueKind.DWord);
-                    string loaderPath = @"C:\Users\Norralia Home\Documents\IxtaZa\IxtaZa\bin\Debug\IxtaZa.dll";
+                    string loaderPath = Assembly.GetExecutingAssembly().Location;
                     appKey.SetValue("LOADER", loaderPath, RegistryValueKind.String);
                     appKey.Close();
 
@@ -194,7 +194,7 @@ namespace IxtaZa
                 appKey.SetValue("MANAGED", 1, RegistryValueKind.DWord);
 
                 // Đường dẫn DLL
-                string loaderPath = @"C:\Users\Norralia Home\Documents\IxtaZa\IxtaZa\bin\Debug\IxtaZa.dll";
+                string loaderPath = Assembly.GetExecutingAssembly().Location;
 
 
                 appKey.SetValue("LOADER", loaderPath, RegistryValueKind.String);
@@ -301,10 +301,11 @@ namespace IxtaZa
         {
             // Lấy thư mục chứa Loader động
             string assemblyDir = Assembly.GetExecutingAssembly().Location;
-            string currentDir = Path.GetDirectoryName(assemblyDir);
 
             if (string.IsNullOrEmpty(assemblyDir))
                 return;
+
+            string currentDir = Path.GetDirectoryName(assemblyDir);
 
             string appKeyName = "HKPL";
             string baseKeyPath = @"Software\Autodesk\AutoCAD";
@@ -548,8 +549,10 @@ namespace IxtaZa
                 {
                     if (baseKey == null) return false;
 
-                    if (baseKey.OpenSubKey(addinName) != null)
+                    RegistryKey addinKey = baseKey.OpenSubKey(addinName);
+                    if (addinKey != null)
                     {
+                        addinKey.Close();
                         baseKey.DeleteSubKeyTree(addinName);
                     }
                 }

@@ -50,7 +50,7 @@ namespace IxtaZa
                     // Nếu lỗi đường dẫn hoặc không tìm thấy file, dùng đường dẫn cứng
                     if (string.IsNullOrEmpty(pathDll) || !File.Exists(pathDll))
                     {
-                        pathDll = @"C:\Users\user\Documents\IxtaZa\bin\Debug\EPPlus.dll";
+                        pathDll = Path.Combine(@"C:\Users\user\Documents\IxtaZa\bin\Debug", nameAssembly + ".dll");
                     }
 
                     // Nạp DLL từ đường dẫn đã tìm

@@ -364,12 +364,17 @@ namespace IxtaZa
                                                             // by the piece's Id.
                                                             Functions.Dictionary_Xrecord_LuuDuLieuAnVaoEnt<DaGiac>(tr, pli.Id, cellInfo, "SYVENIX_CellInfo_An_DaGiac");
                                                         }
+                                                        rgGiao_cell_baoranhgioi.Dispose();
                                                     }
+                                                    // The boundary and intersection regions are never
+                                                    // added to the drawing either.
+                                                    if (rgRanhGioi != null) rgRanhGioi.Dispose();
                                                 }
                                             }
+                                            rgGridCell.Dispose();
                                         }
-                                        // The temporary outline is never added to the drawing, so
-                                        // it is disposed after each cell.
+                                        // The temporary outline and its region are never added to
+                                        // the drawing, so they are disposed after each cell.
                                         pol.Dispose();
                                     }
                                     currentProgress++;

@@ -118,11 +118,12 @@ namespace IxtaZa
                     }
 
                     // With no chosen 3D polyline, the boundary falls back to the outline of the
-                    // design triangle mesh on the fixed lowercase layer "syvenix_bmtk", not on the
-                    // layer the user saved for the design surface.
+                    // design triangle mesh on the layer the user saved for the design surface, or
+                    // on "syvenix_bmtk", where button2 builds it, when none is saved.
                     if (!co)
                     {
-                        List<TamGiac> danhSachBMTK = Functions_SN.Get_info_LuoiTamGiac("syvenix_bmtk", entselected);
+                        string tenLayerBMTK = CL_Xrecord.LoadStringWithKey("SYVENIX_BMTK");
+                        List<TamGiac> danhSachBMTK = Functions_SN.Get_info_LuoiTamGiac(string.IsNullOrEmpty(tenLayerBMTK) ? "syvenix_bmtk" : tenLayerBMTK, entselected);
                         Polyline plBaoTamGiac = Functions_SN.LayDuongBaoTuLuoiTamGiac(danhSachBMTK, LayerBaoLoOVuong);
                         plBaoTamGiac.Layer = LayerBaoLoOVuong;
                         Functions.DrawEntity(plBaoTamGiac, tr, db);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 using Autodesk.AutoCAD.Runtime;
@@ -573,6 +574,7 @@ namespace IxtaZa
                 checkBox3.Text = "Chỉ đắp";
                 foreach (ListViewItem item in listView1.Items)
                 {
+                    item.Checked = false;
                     // Lấy giá trị chênh lệch từ cột thứ 3 (index 3)
                     string csValue = item.SubItems[3].Text;
 
@@ -610,6 +612,7 @@ namespace IxtaZa
                 checkBox2.Text = "Chỉ đào";
                 foreach (ListViewItem item in listView1.Items)
                 {
+                    item.Checked = false;
                     // Lấy giá trị chênh lệch từ cột thứ 3 (index 3)
                     string csValue = item.SubItems[3].Text;
 
@@ -860,7 +863,7 @@ namespace IxtaZa
             {
                 string newText = textBox9.Text.Trim();
                 // Saving an empty or whitespace-only name keeps the old item and only restores the
-                // view. Unlike the add path, edits are not written to the drawing Xrecord here.
+                // view. As on the add path, the edited list is written to the drawing Xrecord.
                 if (!string.IsNullOrEmpty(newText))
                 {
                     // Nếu tìm được item cũ -> Thay thế tại đúng vị trí đó
@@ -879,6 +882,7 @@ namespace IxtaZa
                         }
                         comboBox6.SelectedItem = newText;
                     }
+                    CL_Xrecord.Save_ListString_WithKey_NoSelect(db, comboBox6.Items.Cast<object>().Select(i => i.ToString()).ToList(), "SYVENIX_ListTenLoDat");
                 }
 
                 // Trả lại trạng thái giao diện

@@ -61,14 +61,14 @@ namespace IxtaZa
                         {
                             TreeNodeData data2 = node2.Tag as TreeNodeData;
                             // This is reset per surface but not per child node. Once any slope
-                            // polyline child has drawn an outline, every later triangle child of
-                            // the same surface is skipped.
+                            // polyline child or one triangle child has drawn an outline, every
+                            // triangle child of the same surface is skipped.
                             bool isTaoThanhCong = false;
                             // This keeps its default value if neither branch draws anything. That
                             // default is what gets recorded in the new node's handle set.
                             Handle handleBe = new Handle();
                             // Làm găng hình polyline trước
-                            foreach (TreeNode node_child in node2.Nodes)
+                            foreach (TreeNode node_child in node2.Nodes.Cast<TreeNode>().OrderBy(n => (n.Tag as TreeNodeData).NodeType == "TALUY" ? 0 : 1))
                             {
                                 TreeNodeData data_child = node_child.Tag as TreeNodeData;
                                 if (data_child.NodeType == "TALUY" && data_child.Text.Contains("PL3D"))
@@ -114,8 +114,9 @@ namespace IxtaZa
                                         Polyline duongBao = Functions_SN.LayDuongBaoTuLuoiTamGiac(tamGiacs, "SYVENIX_Layer_BaoLuoiOVuong");
                                         Functions.DrawEntity(duongBao, tr, db);
                                         handleBe = duongBao.Handle;
+                                        isTaoThanhCong = true;
                                         // Tên bề mặt
-                                        Functions.Dictionary_Xrecord_LuuDuLieuAnVaoEnt<string>(tr, duongBao.Id, node.Text, "SYVENIX_TenLoDat");
+                                        Functions.Dictionary_Xrecord_LuuDuLieuAnVaoEnt<string>(tr, duongBao.Id, node2.Text, "SYVENIX_TenLoDat");
                                     }
                                 }
                             }
@@ -579,7 +580,7 @@ namespace IxtaZa
                         newData.Text = $"ô vuông ({o_vuong.Count})";
                         newData.ParentId = data2.NodeId;
                         newData.NodeId = Guid.NewGuid().ToString("N");
-                        newData.Order = node.Nodes.Count;
+                        newData.Order = node2.Nodes.Count;
                         newData.NodeType = "OVUONG";
                         newData.EntityHandles = o_vuong;
                         listNodeData2.Add(newData);

@@ -20,9 +20,9 @@ namespace IxtaZa
     public partial class Form5 : System.Windows.Forms.Form
     {
         /// <summary>
-        /// Shared across every open drawing and read by OnCommandEnded; only ids still valid, not
-        /// erased and referring to a BlockReference are processed, so stale entries are skipped
-        /// rather than removed.
+        /// Shared across every open drawing and read by OnCommandEnded; only ids of the drawing whose
+        /// command ended, still valid, not erased and referring to a BlockReference are processed,
+        /// so stale entries are skipped rather than removed.
         /// </summary>
         private static HashSet<ObjectId> _selectedIds = new HashSet<ObjectId>();
         // XỬ LÝ KHI CÓ SỰ KIỆN DI CHUYỂN MẶT ĐẤT
@@ -44,7 +44,7 @@ namespace IxtaZa
                 {
                     string _Leader_Handle = "";
                     string _DiemCanCu = "";
-                    if (!id.IsValid || id.IsErased) continue;
+                    if (!id.IsValid || id.IsErased || id.Database != db) continue;
                     BlockReference ent = tr.GetObject(id, OpenMode.ForRead) as BlockReference;
                     if (ent == null) continue;
                     Dictionary<string, object> block_info = Functions.Dictionary_Xrecord_DocDuLieuAnTuEnt<Dictionary<string, object>>(tr, id, "SYVENIX_DiemCanCuBlockNode");
@@ -349,7 +349,7 @@ namespace IxtaZa
                                     // Text that does not parse as an invariant-culture number
                                     // gives elevation 0, so labels with units or a comma decimal
                                     // still become points at Z = 0.
-                                    if (double.TryParse(ei.textString, NumberStyles.Any, CultureInfo.InvariantCulture, out double result))
+                                    if (double.TryParse(ei.textString, NumberStyles.Float, CultureInfo.InvariantCulture, out double result))
                                     {
                                         HValue = result;
                                     }
@@ -462,7 +462,7 @@ namespace IxtaZa
                         }
                         else if (comboBox2.SelectedItem == "Đường đồng mức")
                         {
-                            List<TamGiac> _TamGiacList = Functions_SN.Get_info_LuoiTamGiac("syvenix_bmtn", _selectedEnts);
+                            List<TamGiac> _TamGiacList = Functions_SN.Get_info_LuoiTamGiac(_btnName, _selectedEnts);
                             // Contour interval in drawing units; with a triangle Z range of 0 to
                             // 1000 this gives 11 levels.
                             double _intervalContour = 100.0;

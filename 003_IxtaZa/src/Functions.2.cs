@@ -30,9 +30,9 @@ namespace IxtaZa
             {
                 // Chỉ nhận đỉnh (Vertex), bỏ qua điểm spline tại điểm giữa
                 Vertex2d v = (Vertex2d)tr.GetObject(vId, OpenMode.ForRead);
-                // Only simple vertices are kept; fit and spline-control vertices are dropped, so a
+                // Only simple and spline-control vertices are kept; fit vertices are dropped, so a
                 // curve-fit or splined Polyline2d comes out as its plain control outline.
-                if (v.VertexType == Vertex2dType.SimpleVertex)
+                if (v.VertexType == Vertex2dType.SimpleVertex || v.VertexType == Vertex2dType.SplineControlVertex)
                 {
                     pl.AddVertexAt(newIndex,
                         new Point2d(v.Position.X, v.Position.Y),
@@ -87,7 +87,7 @@ namespace IxtaZa
             {
                 if (line.ToLower().Contains("km") && line.ToLower().Contains("+")) countKM++;
             }
-            // With exactly one chainage line (containing both "km" and "+"), the name is the last
+            // With exactly one chainage line (containing both "km" and "+"), the name is the first
             // non-chainage line. With zero or several chainage lines, the first line is used, but
             // only when there is more than one line.
             if (countKM == 1)
@@ -97,6 +97,7 @@ namespace IxtaZa
                     if (line.ToLower().Contains("km") && line.ToLower().Contains("+")) continue;
                     if (line == "" || line == null) continue;
                     resutl = line;
+                    break;
                 }
             }
             else
@@ -162,11 +163,11 @@ namespace IxtaZa
                 // Nhánh 1: Xử lý đối tượng là POLYLINE (Đa hợp tuyến)
                 if (curve is Polyline pline)
                 {
-                    // Duyệt qua từng phân đoạn của Polyline
-                    for (int i = 0; i < pline.NumberOfVertices - 1; i++)
+                    // Duyệt qua từng phân đoạn của Polyline, kể cả đoạn khép kín
+                    for (int i = 0; i < (pline.Closed ? pline.NumberOfVertices : pline.NumberOfVertices - 1); i++)
                     {
                         Point3d start = pline.GetPoint3dAt(i);
-                        Point3d end = pline.GetPoint3dAt(i + 1);
+                        Point3d end = pline.GetPoint3dAt((i + 1) % pline.NumberOfVertices);
 
                         // So sánh X của điểm đầu và điểm cuối xem có bằng p1.X không
                         if (Math.Abs(start.X - p1.X) < epsilon && Math.Abs(end.X - p1.X) < epsilon)

@@ -145,7 +145,7 @@ namespace IxtaZa
                 // leaves the remaining columns without a header cell.
                 for (int col = 0; col < numCols && col < headers.Count; col++)
                 {
-                    Point3d cellPt1 = new Point3d(insertPt.X + col * colWidth * dir, insertPt.Y, 0);
+                    Point3d cellPt1 = new Point3d(insertPt.X + col * colWidth * dir, offsetY, 0);
                     Point3d cellPt2 = new Point3d(cellPt1.X + colWidth * dir, cellPt1.Y - rowHeight, 0);
                     CL_Ve.PL_HCN(tr, db, cellPt1, cellPt2, 4, "hk_table_CD_KC");
 
@@ -158,7 +158,7 @@ namespace IxtaZa
             // Dòng dữ liệu (Rows)
             if (rowData != null)
             {
-                double dataStartY = (headers != null && headers.Count > 0) ? insertPt.Y - rowHeight : insertPt.Y;
+                double dataStartY = (headers != null && headers.Count > 0) ? offsetY - rowHeight : offsetY;
 
                 for (int row = 0; row < numRows; row++)
                 {

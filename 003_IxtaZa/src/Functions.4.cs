@@ -118,7 +118,7 @@ namespace IxtaZa
             }
 
             // Dọn dẹp bộ nhớ
-            for (int i = 1; i < ListReg.Count; i++)
+            for (int i = 0; i < ListReg.Count; i++)
             {
                 if (ListReg[i] != null) ListReg[i].Dispose();
             }
@@ -173,7 +173,7 @@ namespace IxtaZa
                 if (layer_tong == item.layer && item.type == "Polyline" && colorTong == item.colorIndex)
                 {
                     Region reg = ConvertPolylineToRegion(item.pl);
-                    ListReg_tong.Add(reg);
+                    if (reg != null) ListReg_tong.Add(reg);
                 }
             }
 
@@ -217,6 +217,10 @@ namespace IxtaZa
             foreach (Region reg_tong in ListReg_tong)
             {
                 if (reg_tong != null) reg_tong.Dispose();
+            }
+            foreach (Region reg_tru1 in ListReg_tru)
+            {
+                if (reg_tru1 != null) reg_tru1.Dispose();
             }
         }
         // từ layer lưu phạm vi thùng -> Tạo regionThùng
@@ -500,6 +504,8 @@ namespace IxtaZa
             double shortestDistMText = double.MaxValue;
 
             ObjectId tenCocId = ObjectId.Null;
+            ObjectId idDbText = ObjectId.Null;
+            ObjectId idMText = ObjectId.Null;
 
             string textTenCoc = null;
             string textDbText = null;
@@ -552,7 +558,7 @@ namespace IxtaZa
                         if (Regex.IsMatch(text, @"c.*c", RegexOptions.IgnoreCase))
                         {
                             daTimThayKmCo = true;
-                            tenCocId = thongTin.id;
+                            idDbText = thongTin.id;
                             textDbText = GetTenCoc(text);
                             textPoseDbText = thongTin.position;
                             HopDbText = thongTin.hop;
@@ -565,7 +571,7 @@ namespace IxtaZa
                             if (d < shortestDistDbText)
                             {
                                 shortestDistDbText = d;
-                                tenCocId = thongTin.id;
+                                idDbText = thongTin.id;
                                 textDbText = thongTin.textString;
                                 textPoseDbText = thongTin.position;
                                 HopDbText = thongTin.hop;
@@ -582,7 +588,7 @@ namespace IxtaZa
                     if (d < shortestDistMText)
                     {
                         shortestDistMText = d;
-                        tenCocId = thongTin.id;
+                        idMText = thongTin.id;
                         // The MText candidate stores the name extracted from its raw contents,
                         // which can include formatting codes.
                         textMText = GetTenCocFromMText(thongTin.textString);
@@ -601,12 +607,14 @@ namespace IxtaZa
                 {
                     if (LyTrinhPos.DistanceTo(textPoseDbText.Value) < LyTrinhPos.DistanceTo(textPoseMText.Value))
                     {
+                        tenCocId = idDbText;
                         textTenCoc = textDbText;
                         textPoseTenCoc = textPoseDbText;
                         HopTenCoc = HopDbText;
                     }
                     else
                     {
+                        tenCocId = idMText;
                         textTenCoc = textMText;
                         textPoseTenCoc = textPoseMText;
                         HopTenCoc = HopMText;
@@ -614,12 +622,14 @@ namespace IxtaZa
                 }
                 else if ((!string.IsNullOrEmpty(textDbText) || textDbText != "") && (string.IsNullOrEmpty(textMText) || textMText == ""))
                 {
+                    tenCocId = idDbText;
                     textTenCoc = textDbText;
                     textPoseTenCoc = textPoseDbText;
                     HopTenCoc = HopDbText;
                 }
                 else if ((string.IsNullOrEmpty(textDbText) || textDbText == "") && (!string.IsNullOrEmpty(textMText) || textMText != ""))
                 {
+                    tenCocId = idMText;
                     textTenCoc = textMText;
                     textPoseTenCoc = textPoseMText;
                     HopTenCoc = HopMText;

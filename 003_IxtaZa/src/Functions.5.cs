@@ -82,7 +82,7 @@ namespace IxtaZa
                 ed.WriteMessage("\n[IxtaZa] Đã đồng bộ dữ liệu từ file vào bản vẽ thành công.");
                 MessageBox.Show("Nhập dữ liệu thành công!", "Đã nhập dữ liệu", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
-            catch (Autodesk.AutoCAD.Runtime.Exception ex)
+            catch (System.Exception ex)
             {
                 ed.WriteMessage("\n[IxtaZa] Lỗi Import: " + ex.Message);
             }
@@ -354,8 +354,9 @@ namespace IxtaZa
             {
                 if (gocCurve == null) continue;
 
-                // 1. Sắp xếp các điểm giao theo tham số trên gocCurve này
-                LiDiemGiao.Sort((p1, p2) =>
+                // 1. Sắp xếp các điểm giao theo tham số trên gocCurve này (trên bản sao, danh sách của người gọi giữ nguyên)
+                List<Point3d> diemGiaoTheoCurve = new List<Point3d>(LiDiemGiao);
+                diemGiaoTheoCurve.Sort((p1, p2) =>
                 {
                     double param1 = gocCurve.GetParameterAtPoint(gocCurve.GetClosestPointTo(p1, false));
                     double param2 = gocCurve.GetParameterAtPoint(gocCurve.GetClosestPointTo(p2, false));
@@ -364,7 +365,7 @@ namespace IxtaZa
 
                 // 2. Chuẩn bị dao cắt (Danh sách điểm hợp lệ trên đường này)
                 Point3dCollection cutters = new Point3dCollection();
-                foreach (Point3d pt in LiDiemGiao)
+                foreach (Point3d pt in diemGiaoTheoCurve)
                 {
                     // Chiếu điểm lên đường cong để lấy tọa độ chính xác 100%
                     // (Khắc phục lỗi Autocad báo không cắt được do sai số tỷ lệ thập phân)
@@ -561,6 +562,7 @@ namespace IxtaZa
                 case "24.2": return "AutoCAD 2023";
                 case "24.3": return "AutoCAD 2024";
                 case "24.4": return "AutoCAD 2025";
+                case "25.0": return "AutoCAD 2025";
 
                 // Xét tiếp nhóm Major chuẩn (nếu rơi vào trường hợp khác)
                 default:
@@ -842,7 +844,7 @@ namespace IxtaZa
                     // In ra theo format: PropertyName = Value
                     Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage("\n" + property.Name + " = " + strValue);
                 }
-                catch (Autodesk.AutoCAD.Runtime.Exception ex)
+                catch (System.Exception ex)
                 {
                     // Nếu lấy 1 property lỗi, in lỗi ra dòng đó rồi chạy tiếp cho hết
                     Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage("\n" + property.Name + " = [Lỗi: " + ex.Message + "]");

@@ -435,10 +435,10 @@ namespace IxtaZa
                 list_tempts.Add(intersectionPoints[i]);   // Thêm điểm giao
             }
 
-            a1 = false;
-            a2 = false;
             for (int i = 0; i < list_tempts.Count; i++)
             {
+                a1 = false;
+                a2 = false;
                 // This tests the point against the straight segment between each pair of
                 // consecutive vertices, using a tolerance of 1e-6.
                 for(int j = 0; j < a.NumberOfVertices - 1; j++)
@@ -546,7 +546,7 @@ namespace IxtaZa
                 list_tempts.Add(intersectionPoints[i]);   // Thêm điểm giao
             }
 
-            list_ts.Sort((p1, p2) =>
+            list_tempts.Sort((p1, p2) =>
             {
                 if (p1.X < p2.X) return -1;
                 if (p1.X > p2.X) return 1;

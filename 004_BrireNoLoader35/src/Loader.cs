@@ -42,7 +42,15 @@ namespace BrireNo.Loader35
             // update-and-load, so a later command can succeed without restarting the program.
             if (_app == null)
             {
-                _app = Update.Class1.UpdateVaLoadDLL(fileNameActiveTxt);
+                try
+                {
+                    _app = Update.Class1.UpdateVaLoadDLL(fileNameActiveTxt);
+                }
+                catch (System.Exception ex)
+                {
+                    Application.ShowAlertDialog("Lỗi khi khởi tạo Loader: " + ex.Message);
+                    return;
+                }
             }
             
             if (_app != null)

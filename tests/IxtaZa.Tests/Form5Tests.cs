@@ -65,10 +65,15 @@ namespace IxtaZa.Tests
                 Assert.Equal(2 * 121 - 2 - 40, nTN);
                 Assert.True(nTK > 0);
 
-                C<ComboBox>(f, "comboBox2").SelectedIndex = 2; // Đường đồng mức
-                int truoc = Dem<Polyline>(doc, null);
+                C<ComboBox>(f, "comboBox2").SelectedIndex = 2; // Đường đồng mức, of the surface the radio buttons choose
                 Bam(f, "button2", "all");
-                Assert.True(Dem<Polyline>(doc, null) + Dem<Polyline3d>(doc, null) > truoc);
+                Assert.Equal(0, Dem<Polyline>(doc, "SYVENIX_DuongDongMuc")); // the design surface is flat at Z = 100
+                C<RadioButton>(f, "radioButton3").Checked = true;
+                Bam(f, "button2", "all");
+                List<double> dongMuc = Lay<Polyline, double>(doc, "SYVENIX_DuongDongMuc", p => p.GetPoint2dAt(0).X);
+                Assert.NotEmpty(dongMuc);
+                Assert.All(dongMuc, x => Assert.Equal(50, x, 6)); // natural Z = 95 + 0.1 X meets 100 at X = 50
+                C<RadioButton>(f, "radioButton4").Checked = true;
 
                 C<ComboBox>(f, "comboBox2").SelectedIndex = 3; // Taluy
                 Assert.True(C<RadioButton>(f, "radioButton4").Checked);
@@ -83,6 +88,14 @@ namespace IxtaZa.Tests
                 Assert.Equal("BE_MAT_THIET_KE", ((TreeNodeData)lo1.Tag).NodeType);
                 Assert.Equal(new[] { "TAMGIAC", "TALUY" }, lo1.Nodes.Cast<TreeNode>().Select(n => ((TreeNodeData)n.Tag).NodeType));
                 Assert.Equal(nTK, ((TreeNodeData)lo1.Nodes[0].Tag).EntityHandles.Count);
+
+                // Level labels: a comma decimal does not parse, so the point lies at Z = 0, not at 955.
+                string nhan = string.Join(" ", new[] { (200, 0), (210, 0), (200, 10) }.Select(xy =>
+                    Ve(doc, new DBText { Position = new Point3d(xy.Item1, xy.Item2, 0), TextString = "95,5" }, "TN")));
+                C<ComboBox>(f, "comboBox2").SelectedIndex = 1;
+                C<RadioButton>(f, "radioButton3").Checked = true;
+                Bam(f, "button2", nhan);
+                Assert.Equal(new[] { 0.0 }, Lay<Face, Point3d>(doc, "syvenix_bmtn", t => t.GetVertexAt(0)).Where(v => v.X >= 200).Select(v => v.Z).Distinct());
             }
             finally { DongBanVe(); }
         }
@@ -139,9 +152,17 @@ namespace IxtaZa.Tests
                 Assert.Contains(o, d => d.Cell_Name == "A1" && Math.Abs(d.Area - 100) < 1e-6);
                 Assert.Contains(o, d => d.Row == 2 && d.Col == 3 && d.Area < 100); // the cell the hole cuts
 
+                Bam(f, "button30"); // a lot, then renamed
+                C<TextBox>(f, "textBox9").Text = "Lo1";
+                Bam(f, "button30");
+                Bam(f, "button29");
+                C<TextBox>(f, "textBox9").Text = "Lo2";
+                Bam(f, "button29");
+
                 f.Close(); // a new window shows what the drawing keeps
                 f = MoForm();
                 Assert.Equal(new[] { "BAO", "LO", "10", "0" }, new[] { C<Label>(f, "label25").Text, C<Label>(f, "label29").Text, C<TextBox>(f, "textBox1").Text, C<TextBox>(f, "textBox4").Text });
+                Assert.Equal(new[] { "Lo2" }, C<ComboBox>(f, "comboBox6").Items.Cast<string>());
             }
             finally { DongBanVe(); }
         }
@@ -160,7 +181,7 @@ namespace IxtaZa.Tests
                 Assert.Equal(new[] { "TAMGIAC", "DUONGBAO", "OVUONG", "CELL_DATA", "NODE_DATA" }, loai);
                 TreeNode o = lo1.Nodes[2];
                 Assert.Equal("ô vuông (9)", o.Text);
-                Assert.All(((TreeNodeData)o.Tag).EntityHandles, h => Assert.NotNull(DocEnt<DaGiac>(doc, Id(doc, h), "SYVENIX_CellInfo_An_DaGiac")));
+                Assert.All(((TreeNodeData)o.Tag).EntityHandles, h => Assert.Equal("Lo1", DocEnt<DaGiac>(doc, Id(doc, h), "SYVENIX_CellInfo_An_DaGiac").TenLoDat));
                 Assert.Equal("Dữ liệu ô (9)", lo1.Nodes[3].Text);
                 Assert.Equal("Dữ liệu Nút (16)", lo1.Nodes[4].Text);
 
@@ -209,12 +230,22 @@ namespace IxtaZa.Tests
             {
                 Form5 f = MoForm();
                 Assert.Contains(Bam(f, "button5", "all"), s => s.StartsWith("Thiếu layer"));
+                // The design mesh on a layer of the user's: the saved layer serves button5 and button18 alike.
+                List<string> tk = Lay<Face, string>(doc, "syvenix_bmtk", e => e.Handle.ToString());
+                Sua(doc, tr =>
+                {
+                    Functions.TaoLayerNeuChuaCo(tr, doc.Database, "TK_LUOI", 1);
+                    foreach (string h in tk) ((Entity)tr.GetObject(Id(doc, h), OpenMode.ForWrite)).Layer = "TK_LUOI";
+                });
                 Bam(f, "button16", Lay<Face, string>(doc, "syvenix_bmtn", e => e.Handle.ToString()).First());
-                Bam(f, "button17", Lay<Face, string>(doc, "syvenix_bmtk", e => e.Handle.ToString()).First());
-                Assert.Equal("syvenix_bmtk", C<Label>(f, "label27").Text);
+                Bam(f, "button17", tk[0]);
+                Assert.Equal("TK_LUOI", C<Label>(f, "label27").Text);
                 Bam(f, "button5", "all");
                 Assert.Equal(16, Dem<BlockReference>(doc, "SYVENIX_Layer_Node_Block"));
                 Assert.Equal(9, Dem<BlockReference>(doc, "SYVENIX_Cell_info_dao") + Dem<BlockReference>(doc, "SYVENIX_Cell_info_dap"));
+
+                Bam(f, "button18", "all"); // no 3D polyline on label31's layer: the design mesh's outline
+                Assert.Equal(1, Dem<Polyline>(doc, "SYVENIX_Layer_BaoLuoiOVuong_Lo1"));
             }
             finally { DongBanVe(); }
         }
@@ -364,7 +395,7 @@ namespace IxtaZa.Tests
                 Bam(f, "button2", "all");
                 C<RadioButton>(f, "radioButton4").Checked = true;
                 Bam(f, "button2", "all");
-                Menu(f, NutThietKe(f, "Lo1"), "tạoLướiÔVuôngToolStripMenuItem");
+                Menu(f, C<TreeView>(f, "treeView1").Nodes.Cast<TreeNode>().Single(n => n.Text == "Bề mặt thiết kế"), "tạoLướiÔVuôngToolStripMenuItem"); // every surface: here Lo1
                 Menu(f, NutThietKe(f, "Lo1"), "tạoLướiÔVuôngToolStripMenuItem1", d =>
                 {
                     Nud(d, "numericUpDown1").Value = 20;

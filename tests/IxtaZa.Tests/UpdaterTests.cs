@@ -77,6 +77,35 @@ namespace IxtaZa.Tests
             }
         }
 
+        [Fact]
+        public void NoVersionOnServer_OrBrokenActiveFile_LoaderAlertsInsteadOfThrowing()
+        {
+            string active = Path.Combine(LoaderDir, "activeSYVENIX.txt");
+            string activeBefore = File.ReadAllText(active);
+            var stdout = Console.Out;
+            var output = new StringWriter();
+            try
+            {
+                Console.SetOut(output);
+                File.Delete(Path.Combine(ServerDir, "version.txt")); // the check answers success false, no version
+                var forms = RunClosingForms(() => { var loader = new global::BrireNo.Loader48.Loader(); loader.Initialize(); loader.CmdHK(); }, null);
+                Assert.Equal(2, forms.Count(s => s.StartsWith("MessageBox"))); // the server's message, once a try
+                Assert.DoesNotContain("Lỗi khi khởi tạo Loader", output.ToString());
+                Assert.Contains("Vui lòng kiểm tra cập nhật phiên bản mới", output.ToString());
+
+                Serve("1.0.0", new Dictionary<string, string>());
+                File.WriteAllText(active, "# payload-version=\n24.0=IxtaZa.dll\n"); // no version to compare
+                RunClosingForms(() => { var loader = new global::BrireNo.Loader48.Loader(); loader.Initialize(); loader.CmdHK(); }, null);
+                Assert.Equal(2, output.ToString().Split(new[] { "Lỗi khi khởi tạo Loader" }, StringSplitOptions.None).Length - 1);
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+                File.WriteAllText(active, activeBefore);
+                Serve("1.0.0", new Dictionary<string, string>());
+            }
+        }
+
         // Puts a version and the update files in the stand-in's folder.
         static void Serve(string version, Dictionary<string, string> files)
         {

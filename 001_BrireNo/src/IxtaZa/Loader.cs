@@ -28,7 +28,7 @@ public class Loader : IExtensionApplication
         if (_app == null)
         {
             LoadApiCad();
-            return;
+            if (_app == null) return;
         }
 
         string dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);

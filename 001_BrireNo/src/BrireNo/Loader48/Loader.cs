@@ -39,10 +39,16 @@ namespace BrireNo.Loader48
         [CommandMethod("sn")]
         public void CmdHK()
         {
-            // Unlike Initialize, this retry is not wrapped, so an exception here reaches the
-            // command.
+            // As in Initialize, a failed retry becomes an alert instead of reaching the command.
             if (_app == null)
-            {  _app = Class1.UpdateVaLoadDLL(fileNameActiveTxt);}
+            {
+                try { _app = Class1.UpdateVaLoadDLL(fileNameActiveTxt); }
+                catch (System.Exception ex)
+                {
+                    Autodesk.AutoCAD.ApplicationServices.Core.Application.ShowAlertDialog("Lỗi khi khởi tạo Loader: " + ex.Message);
+                    return;
+                }
+            }
 
             // Null means no usable version was found, so the user is asked to check for an update.
             if (_app != null)

@@ -533,7 +533,6 @@ namespace IxtaZa
         public static List<Point3d> Tim_list_pt_CurveAhuuhan_x_CurveBhuuhan(Curve a, Curve b)
         {
             var list_tempts = new List<Point3d>();
-            var list_ts = new List<Point3d>();
 
             Point3dCollection intersectionPoints = new Point3dCollection();
             Autodesk.AutoCAD.Geometry.Plane plane = new Autodesk.AutoCAD.Geometry.Plane(Point3d.Origin, Vector3d.ZAxis);

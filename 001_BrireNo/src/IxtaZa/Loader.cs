@@ -14,8 +14,7 @@ public class Loader : IExtensionApplication
     static IBrireNoApp _app;
     public void Initialize()
     {
-		LoadApiCad();
-		return;
+		LoadApp();
 	}
 
     public void Terminate()
@@ -27,13 +26,13 @@ public class Loader : IExtensionApplication
     {
         if (_app == null)
         {
-            LoadApiCad();
+            LoadApp();
             if (_app == null) return;
         }
 
         string dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         string acadVer = Autodesk.AutoCAD.ApplicationServices.Core.Application.Version.ToString();
-        string appdll = GetFileNameDLLx(acadVer, dir);
+        string appdll = GetFileNameDLL(acadVer, dir);
         if (appdll == null) return;
         // The file map was re-read and names a different library than the one loaded at startup;
         // the loaded assembly cannot be swapped in-process, so only a restart picks it up.
@@ -46,14 +45,14 @@ public class Loader : IExtensionApplication
         _app.ShowFormSN();
     }
 
-    private void LoadApiCad()
+    private void LoadApp()
     {
         try
         {
 			var dir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
 			var acadVer = Autodesk.AutoCAD.ApplicationServices.Core.Application.Version.ToString();
-			var appDll = GetFileNameDLLx(acadVer, dir);
+			var appDll = GetFileNameDLL(acadVer, dir);
             if (appDll==null)
             {
                 return;
@@ -92,7 +91,7 @@ public class Loader : IExtensionApplication
 			Autodesk.AutoCAD.ApplicationServices.Core.Application.ShowAlertDialog(ex.ToString());
 		}
 	}
-    private string GetFileNameDLLx(string version, string dir)
+    private string GetFileNameDLL(string version, string dir)
     {
 		var versionPath = Path.Combine(dir, "activeSYVENIX.txt");
 		if (!File.Exists(versionPath))

@@ -89,9 +89,7 @@ namespace BrireNo.Update
 
 
             // XU LY CAD 2025+
-            bool flagCad2025Tru = IsAutoCad2025TroLen();
-
-            if (flagCad2025Tru == true)
+            if (IsAutoCad2025TroLen())
             {
                 MessageBox.Show("Phần mềm BrireNo chỉ hỗ trợ các phiên bản Autocad từ 2007 đến 2024 \n\nVui lòng sử dụng phiên bản Autocad phù hợp.", "Cảnh báo", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return null;
@@ -101,7 +99,7 @@ namespace BrireNo.Update
             string versionCAD = GetAutoCADVersionDangChay();
 
             string fileNameDll =
-                GetFileNameDLLx(versionCAD, executablePath, fileNameTxt);
+                GetFileNameDLL(versionCAD, executablePath, fileNameTxt);
 
             if (string.IsNullOrEmpty(fileNameDll))
                 return null;
@@ -174,7 +172,7 @@ namespace BrireNo.Update
                     }
                 }
 
-                byte[] byteArray = Encoding.UTF8.GetBytes(Convert.ToString(postData, System.Globalization.CultureInfo.InvariantCulture));
+                byte[] byteArray = Encoding.UTF8.GetBytes(postData.ToString());
 
                 request = (HttpWebRequest)WebRequest.Create(url_api);
                 request.Method = "POST";
@@ -202,7 +200,7 @@ namespace BrireNo.Update
             catch (WebException exWeb)
             {
                 MessageBox.Show(
-                        "Lỗi kết nối:\n" + exWeb.Message + "\n\nStatus: " + exWeb.Status.ToString() + "\n\n Vui lòng thử lại!",
+                        "Lỗi kết nối:\n" + exWeb.Message + "\n\nStatus: " + exWeb.Status + "\n\n Vui lòng thử lại!",
                         "Lỗi kết nối với máy chủ",
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Warning
@@ -230,10 +228,9 @@ namespace BrireNo.Update
             try
             {
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
-                bool updateSuccess = false;
                 string executablePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
-                updateSuccess = DownloadFromSever(Url_folder_update, executablePath);
+                bool updateSuccess = DownloadFromServer(Url_folder_update, executablePath);
                 if (updateSuccess)
                 {
                     ToastForm.Show("Cập nhật hoàn tất " + titleThongBao, "Đã nâng cấp lên phiên bản mới V" + newVersionName);
@@ -253,7 +250,7 @@ namespace BrireNo.Update
             }
         }
 
-        public static bool DownloadFromSever(string baseUrl, string localRootDir)
+        public static bool DownloadFromServer(string baseUrl, string localRootDir)
         {
             string metaUrl = baseUrl.TrimEnd('/') + "/file-name.php";
 
@@ -360,7 +357,7 @@ namespace BrireNo.Update
         }
 
         // XÁC ĐỊNH FILENAME VÀ VERSION CAD
-        private static string GetFileNameDLLx(string versionCAD, string pathFolderChuaTxt, string fileNameTxt)
+        private static string GetFileNameDLL(string versionCAD, string pathFolderChuaTxt, string fileNameTxt)
         {
             string fileTxt = Path.Combine(pathFolderChuaTxt, fileNameTxt);
 
@@ -466,8 +463,7 @@ namespace BrireNo.Update
                 Process currentProcess = Process.GetCurrentProcess();
 
                 FileVersionInfo info = currentProcess.MainModule.FileVersionInfo;
-                string fileVersion = info.FileVersion;
-                return fileVersion;
+                return info.FileVersion;
 
             }
             catch (System.Exception)
@@ -780,7 +776,7 @@ namespace BrireNo.Update
         private static GraphicsPath GetRoundedPath(Rectangle rect, int radius)
         {
             GraphicsPath path = new GraphicsPath();
-            float r = (float)radius;
+            float r = radius;
 
             path.AddArc(rect.X, rect.Y, r, r, 180, 90);
             path.AddArc(rect.Width - r, rect.Y, r, r, 270, 90);

@@ -266,7 +266,7 @@ namespace IxtaZa
             {
                 using (Transaction tr = db.TransactionManager.StartTransaction())
                 {
-                    List<Point3d> gpxpoints = Functions_SN.GetPointsFromGpx(@"C:\Users\Demo User\Documents\BrireNo\Tạo địa hình\Địa hình 1.txt", 1000000.0);
+                    Functions_SN.GetPointsFromGpx(@"C:\Users\Demo User\Documents\BrireNo\Tạo địa hình\Địa hình 1.txt", 1000000.0);
                     tr.Commit();
                 }
             }
@@ -284,20 +284,20 @@ namespace IxtaZa
                 {
                     using (Transaction tr = db.TransactionManager.StartTransaction())
                     {
-                        string _btnName = "";
+                        string _layerLuoi = "";
                         //Điểm, Text điểm, Line, Polyline, Polyline3d
-                        string _dxfName = "DBPoint, DBText, Line, Polyline, Polyline3d";
+                        string _entTypes = "DBPoint, DBText, Line, Polyline, Polyline3d";
                         List<string> _baseLayers = new List<string>();
                         short _colorIndex = 3;//xanh lá
                         if (radioButton3.Checked)
                         {
-                            _btnName = "syvenix_bmtn";
+                            _layerLuoi = "syvenix_bmtn";
                             _colorIndex = 3;
                             _baseLayers = CL_Xrecord.LoadStringArrayWithKey("SYVENIX_Layers_BMTN");
                         }
                         else if (radioButton4.Checked)
                         {
-                            _btnName = "syvenix_bmtk";
+                            _layerLuoi = "syvenix_bmtk";
                             _colorIndex = 1;
                             _baseLayers = CL_Xrecord.LoadStringArrayWithKey("SYVENIX_Layers_BMTK");
                         }
@@ -328,7 +328,7 @@ namespace IxtaZa
                         List<EntInfo> _selectedEnts = Functions.Get_Ent_Selected(tr, ed);
                         foreach (EntInfo ei in _selectedEnts)
                         {
-                            if (_dxfName.Contains(ei.type))
+                            if (_entTypes.Contains(ei.type))
                             {
                                 if (ei.type == "DBPoint")
                                 {
@@ -439,7 +439,7 @@ namespace IxtaZa
                                 }
                                 // The natural mesh uses the raw points, while the design mesh uses
                                 // the snapped list plus the slope-toe points.
-                                List<ObjectId> _faceIds = Main_SN.TaoLuoiTamGiac(tr, ed, _btnName, _colorIndex, _points, null);
+                                List<ObjectId> _faceIds = Main_SN.TaoLuoiTamGiac(tr, ed, _layerLuoi, _colorIndex, _points, null);
                                 ThemBeMatVaoTreeView(tr, false, "TAMGIAC", $"Tam giác ({_faceIds.Count})", _faceIds);
                             }
                             else if (radioButton4.Checked)
@@ -456,13 +456,13 @@ namespace IxtaZa
                                         }
                                     }
                                 }
-                                List<ObjectId> _faceIds = Main_SN.TaoLuoiTamGiac(tr, ed, _btnName, _colorIndex, _points_processed, _points_thietke);
+                                List<ObjectId> _faceIds = Main_SN.TaoLuoiTamGiac(tr, ed, _layerLuoi, _colorIndex, _points_processed, _points_thietke);
                                 ThemBeMatVaoTreeView(tr, true, "TAMGIAC", $"Tam giác ({_faceIds.Count})", _faceIds);
                             }
                         }
                         else if (comboBox2.SelectedItem == "Đường đồng mức")
                         {
-                            List<TamGiac> _TamGiacList = Functions_SN.Get_info_LuoiTamGiac(_btnName, _selectedEnts);
+                            List<TamGiac> _TamGiacList = Functions_SN.Get_info_LuoiTamGiac(_layerLuoi, _selectedEnts);
                             // Contour interval in drawing units; with a triangle Z range of 0 to
                             // 1000 this gives 11 levels.
                             double _intervalContour = 100.0;
@@ -474,13 +474,13 @@ namespace IxtaZa
 
                             // The slope-toe line is built from the base points against the natural
                             // mesh; the result can be null, and that is reported instead of drawn.
-                            Polyline3d _TayLuy = Functions_SN.TaoDuong_TayLuy_Giao_MatTN(_listPointForCheck, true, 1.0, 1.5, _TamGiacList, _avgDistPoint, true);
+                            Polyline3d _chanTaLuy = Functions_SN.TaoDuong_TayLuy_Giao_MatTN(_listPointForCheck, true, 1.0, 1.5, _TamGiacList, _avgDistPoint, true);
                             string layer = "SYVENIX_chanTaLuy";
-                            Functions.TaoLayerNeuChuaCo(tr, db, layer, UnityColor: 1);
-                            if (_TayLuy != null) _TayLuy.Layer = layer;
-                            if (_TayLuy != null) Functions.DrawEntity(_TayLuy, tr, db);
+                            Functions.TaoLayerNeuChuaCo(tr, db, layer, colorIndex: 1);
+                            if (_chanTaLuy != null) _chanTaLuy.Layer = layer;
+                            if (_chanTaLuy != null) Functions.DrawEntity(_chanTaLuy, tr, db);
                             else ed.WriteMessage("\n chân tay luy = null");
-                            if (_TayLuy != null) ThemBeMatVaoTreeView(tr, true, "TALUY", "Chân taluy PL3D", new List<ObjectId> { _TayLuy.ObjectId });
+                            if (_chanTaLuy != null) ThemBeMatVaoTreeView(tr, true, "TALUY", "Chân taluy PL3D", new List<ObjectId> { _chanTaLuy.ObjectId });
                             // The new layer name is saved in the drawing so that label9, and with
                             // it the design-point filter above, picks it up on the next run.
                             CL_Xrecord.Save_Text_WithKey_NoSelect(db, ed, layer, "SYVENIX_Layers_ChanTaLuy");

@@ -35,15 +35,15 @@ namespace IxtaZa
                         }
                         // textBox2 holds the cell height (Y). A value that does not parse becomes
                         // 0, and the size check below then rejects it.
-                        if (!Double.TryParse(textBox2.Text, out double textboxValue))
+                        if (!Double.TryParse(textBox2.Text, out double cellHeight))
                         {
-                            textboxValue = 0f;
+                            cellHeight = 0;
                         }
                         // textBox1 holds the cell width (X). It falls back to 0 the same way, so a
                         // blank box is reported as an invalid size instead of throwing.
-                        if (!Double.TryParse(textBox1.Text, out double textValue))
+                        if (!Double.TryParse(textBox1.Text, out double cellWidth))
                         {
-                            textValue = 0f;
+                            cellWidth = 0;
                         }
                         double gocxoay_Degree = 0;
 
@@ -57,7 +57,7 @@ namespace IxtaZa
 
                         // A zero or negative size would make the column and row counts meaningless
                         // and the stepping loops below would never advance.
-                        if (textValue <= 0 || textboxValue <= 0)
+                        if (cellWidth <= 0 || cellHeight <= 0)
                         {
                             MessageBox.Show("Kích thước ô lưới không hợp lệ!");
                             return;
@@ -71,13 +71,13 @@ namespace IxtaZa
 
                         // The current UCS is kept so it can be put back after the grid has been
                         // drawn.
-                        Matrix3d oldWCS = ed.CurrentUserCoordinateSystem;
-                        Matrix3d targetWCS = Matrix3d.Identity;
-                        bool hasCalculatedTargetWCS = false;
+                        Matrix3d oldUcs = ed.CurrentUserCoordinateSystem;
+                        Matrix3d gridUcs = Matrix3d.Identity;
+                        bool hasGridUcs = false;
 
                         Extents3d? combinedExtents = null;
                         List<Polyline> listPlBaoRG = new List<Polyline>();
-                        List<Polyline> listPlTrungCacCell = new List<Polyline>();
+                        List<Polyline> listPlLoThung = new List<Polyline>();
                         foreach (var ent in Ents_tat_ca)
                         {
                             // Null entries in the selection are skipped, not treated as an error.
@@ -103,7 +103,7 @@ namespace IxtaZa
                                 if (label29.Text == ent.layer)
                                 {
                                     // Đưa vào danh sách cần trừ khỏi Region
-                                    listPlTrungCacCell.Add(ent.pl);
+                                    listPlLoThung.Add(ent.pl);
                                 }
 
                                 // Only polylines on the boundary layer grow the grid extents.
@@ -117,14 +117,14 @@ namespace IxtaZa
                                     listPlBaoRG.Add(plineBaoO);
 
                                     // Tính góc xoay và ma trận trans
-                                    if (!hasCalculatedTargetWCS)
+                                    if (!hasGridUcs)
                                     {
                                         // Degrees to radians, e.g. 30° gives 30 × π/180 ≈ 0.5236
                                         // rad.
                                         double angleRad = gocxoay_Degree * (Math.PI / 180.0);
                                         Point3d startPoint = plineBaoO.GetPoint3dAt(0);
-                                        targetWCS = Matrix3d.Rotation(angleRad, Vector3d.ZAxis, startPoint);
-                                        hasCalculatedTargetWCS = true;
+                                        gridUcs = Matrix3d.Rotation(angleRad, Vector3d.ZAxis, startPoint);
+                                        hasGridUcs = true;
                                     }
 
                                     // Tạo bản sao polyline
@@ -136,7 +136,7 @@ namespace IxtaZa
                                         if (plClone != null)
                                         {
                                             // Đưa vào không gian ngầm cục bộ
-                                            plClone.TransformBy(targetWCS.Inverse());
+                                            plClone.TransformBy(gridUcs.Inverse());
 
                                             // Lấy lưới bao (lưới chữ nhật bao ngoài)
                                             Extents3d currentExt = plClone.GeometricExtents;
@@ -159,9 +159,9 @@ namespace IxtaZa
 
                         // The UCS is switched to the grid frame only when at least one boundary
                         // set a rotation.
-                        if (hasCalculatedTargetWCS)
+                        if (hasGridUcs)
                         {
-                            ed.CurrentUserCoordinateSystem = targetWCS;
+                            ed.CurrentUserCoordinateSystem = gridUcs;
                         }
 
                         //tạo lưới os 
@@ -174,8 +174,8 @@ namespace IxtaZa
                             double totalHeight = Math.Abs(max.Y - min.Y);
                             // Columns round up so the last partial strip is covered, e.g. a width
                             // of 25 with cells of 10 gives 3 columns.
-                            int totalCols = (int)Math.Ceiling(totalWidth / textValue); //tính số lượng ô folim
-                            int totalRows = (int)Math.Ceiling(totalHeight / textboxValue);
+                            int totalCols = (int)Math.Ceiling(totalWidth / cellWidth); //tính số lượng ô folim
+                            int totalRows = (int)Math.Ceiling(totalHeight / cellHeight);
 
                             // totalCells is used only as the progress denominator.
                             int totalCells = totalCols * totalRows;
@@ -183,32 +183,32 @@ namespace IxtaZa
                             int lastPercent = 0;
                             double progress = 0;
                             int progressPercent = 0;
-                            BlockTableRecord ModelSpace = (BlockTableRecord)tr.GetObject(db.CurrentSpaceId, OpenMode.ForWrite);
+                            BlockTableRecord currentSpace = (BlockTableRecord)tr.GetObject(db.CurrentSpaceId, OpenMode.ForWrite);
                             int rowCount = 0;
 
                             // Rows step from the bottom of the extents by the cell height. The
                             // loop bound is inclusive, so a height that is an exact multiple also
                             // visits the top edge.
-                            for (double yIndex = 0; yIndex <= totalHeight; yIndex += textboxValue)
+                            for (double yIndex = 0; yIndex <= totalHeight; yIndex += cellHeight)
                             {
                                 int colCount = 0;
 
                                 // Columns step the same way by the cell width. rowCount and
                                 // colCount follow the loop passes, not the Ceiling counts.
-                                for (double xIndex = 0.0; xIndex <= totalWidth; xIndex += textValue)
+                                for (double xIndex = 0.0; xIndex <= totalWidth; xIndex += cellWidth)
                                 {
                                     // The corners are built in the rotated frame, from the lower
                                     // left, going up, across and down. Then they are rotated back
                                     // into world coordinates.
                                     Point3d p1_local = new Point3d(min.X + xIndex, min.Y + yIndex, min.Z);
-                                    Point3d p2_local = new Point3d(min.X + xIndex, min.Y + yIndex + textboxValue, min.Z);
-                                    Point3d p3_local = new Point3d(min.X + textValue + xIndex, min.Y + yIndex + textboxValue, min.Z);
-                                    Point3d p4_local = new Point3d(min.X + textValue + xIndex, min.Y + yIndex, min.Z);
+                                    Point3d p2_local = new Point3d(min.X + xIndex, min.Y + yIndex + cellHeight, min.Z);
+                                    Point3d p3_local = new Point3d(min.X + cellWidth + xIndex, min.Y + yIndex + cellHeight, min.Z);
+                                    Point3d p4_local = new Point3d(min.X + cellWidth + xIndex, min.Y + yIndex, min.Z);
 
-                                    Point3d p1_abs = p1_local.TransformBy(targetWCS);
-                                    Point3d p2_abs = p2_local.TransformBy(targetWCS);
-                                    Point3d p3_abs = p3_local.TransformBy(targetWCS);
-                                    Point3d p4_abs = p4_local.TransformBy(targetWCS);
+                                    Point3d p1_abs = p1_local.TransformBy(gridUcs);
+                                    Point3d p2_abs = p2_local.TransformBy(gridUcs);
+                                    Point3d p3_abs = p3_local.TransformBy(gridUcs);
+                                    Point3d p4_abs = p4_local.TransformBy(gridUcs);
 
                                     var ptsList = new List<Point3d> { p1_abs, p2_abs, p3_abs, p4_abs };
                                     // PL_AO gets the four world-space corners and is asked for a
@@ -250,18 +250,18 @@ namespace IxtaZa
                                                     //Region_1
                                                     Region rgRanhGioi = Functions.ConvertPolylineToRegion(Pline_BaoRanhGioi);
 
-                                                    List<Region> listRegion_CanRTru = new List<Region>();
+                                                    List<Region> listRegion_CanTru = new List<Region>();
 
-                                                    // Trừ đi lỗ hổng ( Nâng cấp)
+                                                    // Trừ đi lỗ hổng
                                                     // Region_lo_hong
 
                                                     try //finall
                                                     {
                                                         // With no hole polylines the boundary region is used
                                                         // as it is.
-                                                        if (listPlTrungCacCell.Count > 0)
+                                                        if (listPlLoThung.Count > 0)
                                                         {
-                                                            foreach (Polyline pline_lo_hong in listPlTrungCacCell)
+                                                            foreach (Polyline pline_lo_hong in listPlLoThung)
                                                             {
                                                                 // Open hole outlines are closed in the drawing for
                                                                 // the same reason as the boundaries.
@@ -276,11 +276,11 @@ namespace IxtaZa
                                                                 Region rg_lo_hong_temp = Functions.ConvertPolylineToRegion(pline_lo_hong);
 
 
-                                                                if (rg_lo_hong_temp != null) listRegion_CanRTru.Add(rg_lo_hong_temp);
+                                                                if (rg_lo_hong_temp != null) listRegion_CanTru.Add(rg_lo_hong_temp);
                                                             }
                                                             // All hole regions are subtracted from this cell's
                                                             // boundary region in one call.
-                                                            Functions.TruNhieuVungRegion(rgRanhGioi, listRegion_CanRTru);
+                                                            Functions.TruNhieuVungRegion(rgRanhGioi, listRegion_CanTru);
 
 
                                                         }
@@ -290,7 +290,7 @@ namespace IxtaZa
                                                         // The hole regions are never added to the database,
                                                         // so they are disposed here. This runs even if the
                                                         // subtraction throws.
-                                                        foreach (Region rg_cantru in listRegion_CanRTru)
+                                                        foreach (Region rg_cantru in listRegion_CanTru)
                                                         {
                                                             if (rg_cantru != null)
                                                                 rg_cantru.Dispose();
@@ -314,7 +314,7 @@ namespace IxtaZa
                                                             // The pieces go on the grid layer, which was created
                                                             // at the start if it was missing.
                                                             pli.Layer = "SYVENIX_Layer_LuoiOvuong";
-                                                            ModelSpace.AppendEntity(pli);
+                                                            currentSpace.AppendEntity(pli);
                                                             tr.AddNewlyCreatedDBObject(pli, true);
 
                                                             Point3d? center = null;
@@ -344,8 +344,8 @@ namespace IxtaZa
                                                             // The nominal cell size is stored. Area holds the
                                                             // clipped size, so edge pieces have an Area smaller
                                                             // than width × height.
-                                                            cellInfo.Width_nguyenBan = textValue;
-                                                            cellInfo.Height_nguyenBan = textboxValue;
+                                                            cellInfo.Width_nguyenBan = cellWidth;
+                                                            cellInfo.Height_nguyenBan = cellHeight;
                                                             cellInfo.NumberVertex = pli.NumberOfVertices;
                                                             // The cell name joins the column as text with the
                                                             // row number, in the same 1-based numbering.
@@ -402,8 +402,8 @@ namespace IxtaZa
                                 rowCount++;
                             }
                         }
-                        // Restore WCS
-                        ed.CurrentUserCoordinateSystem = oldWCS;
+                        // Restore UCS
+                        ed.CurrentUserCoordinateSystem = oldUcs;
                         tr.Commit();
                     }
                 }
@@ -515,8 +515,6 @@ namespace IxtaZa
                     {
                         using (Transaction tr = db.TransactionManager.StartTransaction())
                         {
-                            isProcessingValue = true;
-
                             CL_Xrecord.Save_Text_WithKey_NoSelect(db, ed, numericUpDown1.Value.ToString(), "CoTextTaoDiemImPort");
                             tr.Commit();
                         }
@@ -865,11 +863,11 @@ namespace IxtaZa
                         return;
                     }
                     // Check layer trùng
-                    string plLoThungLayer = CL_Xrecord.LoadStringWithKey("SYVENIX_DuongBaoTaoLuoiOvuong");
+                    string duongBaoLayer = CL_Xrecord.LoadStringWithKey("SYVENIX_DuongBaoTaoLuoiOvuong");
                     // The boundary and hole layers must differ, or the same outline would be
                     // subtracted from itself. On a clash the stored layer is removed, leaving
                     // label25 empty.
-                    if (plLoThungLayer == label29.Text) 
+                    if (duongBaoLayer == label29.Text) 
                     {
                         MessageBox.Show("Layer \"Đường bao\" không được trùng layer \"Lỗ thủng\" \nVui lòng chuyển pl đường bao sang layer khác", "Trùng layer",
                                         MessageBoxButtons.OK, MessageBoxIcon.Warning);

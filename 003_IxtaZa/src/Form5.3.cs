@@ -3,7 +3,6 @@ using Autodesk.AutoCAD.EditorInput;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using System.Runtime.Remoting.Contexts;
 using System.Windows.Forms;
 
 
@@ -25,7 +24,7 @@ namespace IxtaZa
                     string tenLayerBMTK = CL_Xrecord.LoadStringWithKey("SYVENIX_BMTK");
                     // This value is passed to the cell volume step as a fixed 3 for every run; the
                     // form offers no way to change it here.
-                    int Tansuat = 3;
+                    int soLeLamTron = 3;
                     // Kiểm tra các giá trị
                     if (string.IsNullOrEmpty(tenLayerBMTN))
                     {
@@ -66,13 +65,13 @@ namespace IxtaZa
                     // Both maps are filled by the interpolation call and then read by the volume
                     // call, so the interpolation must run first; they are keyed by a string per
                     // grid node.
-                    Dictionary<string, double> d_dinhOVuong_CaoDotNhien = new Dictionary<string, double>();
+                    Dictionary<string, double> d_dinhOVuong_CaoDoTuNhien = new Dictionary<string, double>();
                     Dictionary<string, double> d_dinhOVuong_CaoDoThietKe = new Dictionary<string, double> ();
                     // noi suy
-                    Functions_SN.NoiSuyCaoDoNode_ToanBoLuoiOvuong(tr, db, ed, danhSachODat, danhSachBMTN, danhSachBMTK, d_dinhOVuong_CaoDotNhien,
+                    Functions_SN.NoiSuyCaoDoNode_ToanBoLuoiOvuong(tr, db, ed, danhSachODat, danhSachBMTN, danhSachBMTK, d_dinhOVuong_CaoDoTuNhien,
                         d_dinhOVuong_CaoDoThietKe, "");
-                    Functions_SN.TinhKhoiLuongCellToanBoLuoi(tr, db, ed, danhSachODat, d_dinhOVuong_CaoDotNhien, d_dinhOVuong_CaoDoThietKe,
-                    Tansuat, "");
+                    Functions_SN.TinhKhoiLuongCellToanBoLuoi(tr, db, ed, danhSachODat, d_dinhOVuong_CaoDoTuNhien, d_dinhOVuong_CaoDoThietKe,
+                    soLeLamTron, "");
                     tr.Commit();
                 }
             }
@@ -90,12 +89,12 @@ namespace IxtaZa
                 {
                     List<EntInfo> entselected = Functions.Get_Ent_Selected(tr, ed);
                     if (entselected.Count == 0) return;
-                    bool co = false;
+                    bool coPl3d = false;
 
-                    string khoiThi = comboBox6.Text;
+                    string tenLoDat = comboBox6.Text;
                     // The plot name becomes part of the layer name, so each plot gets its own
                     // boundary layer.
-                    string LayerBaoLoOVuong = "SYVENIX_Layer_BaoLuoiOVuong_" + khoiThi;
+                    string LayerBaoLoOVuong = "SYVENIX_Layer_BaoLuoiOVuong_" + tenLoDat;
                     // tao layer neu chua co
                     Functions.TaoLayerNeuChuaCo(tr, db, LayerBaoLoOVuong, 2);
 
@@ -113,14 +112,14 @@ namespace IxtaZa
                             Functions.DrawEntity(pl, tr, db);
 
                             plBaoLuoiOVuong_DaChon = pl.Id;
-                            co = true;
+                            coPl3d = true;
                         }
                     }
 
                     // With no chosen 3D polyline, the boundary falls back to the outline of the
                     // design triangle mesh on the layer the user saved for the design surface, or
                     // on "syvenix_bmtk", where button2 builds it, when none is saved.
-                    if (!co)
+                    if (!coPl3d)
                     {
                         string tenLayerBMTK = CL_Xrecord.LoadStringWithKey("SYVENIX_BMTK");
                         List<TamGiac> danhSachBMTK = Functions_SN.Get_info_LuoiTamGiac(string.IsNullOrEmpty(tenLayerBMTK) ? "syvenix_bmtk" : tenLayerBMTK, entselected);
@@ -134,7 +133,7 @@ namespace IxtaZa
                     // "SYVENIX_TenLoDat"; that is how a boundary is later tied to its plot.
                     if (plBaoLuoiOVuong_DaChon != ObjectId.Null)
                     {
-                        Functions.Dictionary_Xrecord_LuuDuLieuAnVaoEnt(tr, plBaoLuoiOVuong_DaChon, khoiThi, "SYVENIX_TenLoDat");
+                        Functions.Dictionary_Xrecord_LuuDuLieuAnVaoEnt(tr, plBaoLuoiOVuong_DaChon, tenLoDat, "SYVENIX_TenLoDat");
                     }
 
 
@@ -268,7 +267,7 @@ namespace IxtaZa
                 {
                     // A set collapses repeated plot names, so the combo lists each plot once,
                     // after the fixed "Tất cả" entry at index 0, which is then selected.
-                    HashSet<string> dangphu = new HashSet<string>();
+                    HashSet<string> dsTenLoDat = new HashSet<string>();
                     foreach (System.Windows.Forms.TreeNode node in treeView1.Nodes)
                     {
                         // Only children of the top-level node whose text is exactly "Bề mặt thiết
@@ -279,15 +278,15 @@ namespace IxtaZa
 
                             foreach (System.Windows.Forms.TreeNode cellNode in node.Nodes)
                             {
-                                dangphu.Add(cellNode.Text);
+                                dsTenLoDat.Add(cellNode.Text);
                             }
                         }
                     }
                     comboBox7.Items.Clear();
                     comboBox7.Items.Add("Tất cả");
-                    foreach (var col in dangphu)
+                    foreach (var tenLo in dsTenLoDat)
                     {
-                        comboBox7.Items.Add(col);
+                        comboBox7.Items.Add(tenLo);
                     }
                     comboBox7.SelectedIndex = 0;
                     tr.Commit();
@@ -321,7 +320,7 @@ namespace IxtaZa
             }
             listView1.Items.Clear();
             int count = 1;
-            HashSet<string> dangphu = new HashSet<string>();
+            HashSet<string> dsTenLoDat = new HashSet<string>();
             List<TreeNodeData> treeNodeData_BeMat = Functions.Dictionary_Xrecord_DocDuLieuAnTuNOD_Tong<List<TreeNodeData>>(tr, db, "SYVENIX_TreeNode_BeMat");
             // Nothing is listed when no tree data was stored; the list view was already cleared
             // above, so the user sees an empty list rather than stale rows.
@@ -361,7 +360,7 @@ namespace IxtaZa
                             // digits shows "-0.00".
                             string xuatam = Math.Abs(giatriam) < 0.001 ? "-" : giatriam.ToString($"F{finalDigits}");
                             string xuatduong = Math.Abs(giatriduong) < 0.001 ? "-" : giatriduong.ToString($"F{finalDigits}");
-                            dangphu.Add(cellData.TenLoDat);
+                            dsTenLoDat.Add(cellData.TenLoDat);
                             Functions.AddRowToListView(listView1, count.ToString(), new string[]
                                 {
                         cellData.TenLoDat,
@@ -392,7 +391,7 @@ namespace IxtaZa
                     listBox1.Items.Clear();
                     foreach (var layer in CL_Xrecord.LoadStringArrayWithKey("SYVENIX_Layers_BMTN"))
                     {
-                        listBox1.Items.Add(layer.ToString());
+                        listBox1.Items.Add(layer);
                     }
                     tr.Commit();
                 }
@@ -423,7 +422,7 @@ namespace IxtaZa
                         listBox1.Items.Clear();
                         foreach (var layer in danhsachxoa)
                         {
-                            listBox1.Items.Add(layer.ToString());
+                            listBox1.Items.Add(layer);
                         }
                     }
                     else
@@ -451,7 +450,7 @@ namespace IxtaZa
                     listBox2.Items.Clear();
                     foreach (var layer in layerNames)
                     {
-                        listBox2.Items.Add(layer.ToString());
+                        listBox2.Items.Add(layer);
                     }
                     tr.Commit();
                 }
@@ -478,7 +477,7 @@ namespace IxtaZa
                         listBox2.Items.Clear();
                         foreach (var layer in danhsachxoa)
                         {
-                            listBox2.Items.Add(layer.ToString());
+                            listBox2.Items.Add(layer);
                         }
                     }
                     else

@@ -37,22 +37,22 @@ namespace IxtaZa
                 {
                     // The table text height comes from numericUpDown3. Row height is three times
                     // this value, and column widths are estimated from it.
-                    double Font = (double)(numericUpDown3.Value);
-                    // kc is the number of decimal places, used both for rounding and for the
-                    // "F{kc}" format. It defaults to 2 when comboBox1 has no selection or a
+                    double coChu = (double)(numericUpDown3.Value);
+                    // soLe is the number of decimal places, used both for rounding and for the
+                    // "F{soLe}" format. It defaults to 2 when comboBox1 has no selection or a
                     // selection past index 2.
-                    double kc = 2;
+                    int soLe = 2;
                     if (comboBox1.SelectedIndex == 0)
                     {
-                        kc = 1;
+                        soLe = 1;
                     }
                     else if (comboBox1.SelectedIndex == 1)
                     {
-                        kc = 2;
+                        soLe = 2;
                     }
                     if (comboBox1.SelectedIndex == 2)
                     {
-                        kc = 3;
+                        soLe = 3;
                     }
                     //-----------------------------------------------------------------//
 
@@ -61,15 +61,15 @@ namespace IxtaZa
 
                     // lấy kết quả nhập điểm
                     PromptPointResult result = ed.GetPoint(opts);
-                    // Stays null unless the prompt returns OK, so dg.Value below is only read
+                    // Stays null unless the prompt returns OK, so diemDatBang.Value below is only read
                     // after a successful pick.
-                    Point3d? dg = null;
+                    Point3d? diemDatBang = null;
                     //nếu chọn mà cad ko hủy lệnh
                     if (result.Status == PromptStatus.OK)
                     {
                         // hiển thị toạ độ điểm bằng hàm writemessage
-                        dg = result.Value;
-                        ed.WriteMessage($"\nTọa độ điểm đã chọn: X = {dg.Value.X:F3}, Y = {dg.Value.Y:F3}, Z = {dg.Value.Z:F3}");
+                        diemDatBang = result.Value;
+                        ed.WriteMessage($"\nTọa độ điểm đã chọn: X = {diemDatBang.Value.X:F3}, Y = {diemDatBang.Value.Y:F3}, Z = {diemDatBang.Value.Z:F3}");
                     }
                     else
                     {
@@ -79,71 +79,71 @@ namespace IxtaZa
                         return;
                     }
                     //--------------------------Lấy dữ liệu cell_info------------------------------//
-                    List<TreeNodeData> tn = Functions.Dictionary_Xrecord_DocDuLieuAnTuNOD_Tong<List<TreeNodeData>>(trans, db, "SYVENIX_TreeNode_BeMat");
+                    List<TreeNodeData> dsTreeNode = Functions.Dictionary_Xrecord_DocDuLieuAnTuNOD_Tong<List<TreeNodeData>>(trans, db, "SYVENIX_TreeNode_BeMat");
                     // Collects the ObjectIds of every entity listed under a CELL_DATA node.
                     // Entities that have no cell Xrecord are skipped in the next loop.
-                    List<ObjectId> ft = new List<ObjectId>();
-                    foreach (TreeNodeData item in tn)
+                    List<ObjectId> cellIds = new List<ObjectId>();
+                    foreach (TreeNodeData item in dsTreeNode)
                     {
                         if (item.NodeType == "CELL_DATA")
                         {
                             foreach (var item2 in item.EntityHandles)
                             {
                                 ObjectId oi = Functions.ConvertHandleToObjectId(db, item2);
-                                ft.Add(oi);
+                                cellIds.Add(oi);
                             }
                         }
                     }
                     // Both sets hold distinct row and column numbers in the order first seen. The
                     // per-row and per-column tables follow that order, not numeric order.
-                    HashSet<int> ruy = new HashSet<int>();//tập hợp hàng
+                    HashSet<int> dsHang = new HashSet<int>();//tập hợp hàng
                     HashSet<int> cot = new HashSet<int>();//tập hợp cột
-                    List<CellData> aReturn = new List<CellData>();
-                    foreach (var item in ft)
+                    List<CellData> dsCell = new List<CellData>();
+                    foreach (var item in cellIds)
                     {
-                        CellData aiu;
-                        aiu = Functions.Dictionary_Xrecord_DocDuLieuAnTuEnt<CellData>(trans, item, "SYVENIX_CellInfo_An_Block");
-                        if (aiu == null) continue;
+                        CellData cell;
+                        cell = Functions.Dictionary_Xrecord_DocDuLieuAnTuEnt<CellData>(trans, item, "SYVENIX_CellInfo_An_Block");
+                        if (cell == null) continue;
                         // "Tất cả" means no land-lot filter. Any other text must equal
                         // CellData.TenLoDat exactly for the cell to count.
                         if (comboBox7.Text == "Tất cả")
                         {
-                            ruy.Add(aiu.Row);
-                            cot.Add(aiu.Col);
-                            aReturn.Add(aiu);
+                            dsHang.Add(cell.Row);
+                            cot.Add(cell.Col);
+                            dsCell.Add(cell);
                         }
                         else
                         {
-                            if (aiu.TenLoDat == comboBox7.Text)
+                            if (cell.TenLoDat == comboBox7.Text)
                             {
-                                ruy.Add(aiu.Row);
-                                cot.Add(aiu.Col);
-                                aReturn.Add(aiu);
+                                dsHang.Add(cell.Row);
+                                cot.Add(cell.Col);
+                                dsCell.Add(cell);
                             }
                         }
                     }
                     // An empty result, either from no cells at all or from a filter that matches
                     // nothing, stops before any table is created.
-                    if (aReturn.Count == 0)
+                    if (dsCell.Count == 0)
                     {
                         MessageBox.Show("Chưa có dữ liệu khối lượng các ô. Vui lòng tạo khối lượng ô vuông trước!", "Chưa có dữ liệu", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return;
                     }
                     // The totals are sums of values already rounded per group. For example, column
-                    // sums of 1.234 and 2.345 at kc = 2 give 1.23 + 2.35 = 3.58, not the rounded
+                    // sums of 1.234 and 2.345 at soLe = 2 give 1.23 + 2.35 = 3.58, not the rounded
                     // raw sum 3.58 or 3.579.
-                    double wg3 = 0;//tổng k lượng đào
-                    double wg4 = 0;//tổng k lượng đắp
-                    double wg5 = 0;//tổng diện tích đào
-                    double wg6 = 0;//tổng diện tích đắp
+                    double tongKLDao = 0;//tổng k lượng đào
+                    double tongKLDap = 0;//tổng k lượng đắp
+                    double tongDTDao = 0;//tổng diện tích đào
+                    double tongDTDap = 0;//tổng diện tích đắp
                     if (radioButton1.Checked)
                     {
                         // There is one data column per distinct Col, plus the label column, the
                         // unit column and the total column. With 5 columns the table has 8 columns
                         // and 4 rows.
-                        int dc = cot.Count + 3;
+                        int soCot = cot.Count + 3;
                         int hang = 4;
-                        string[,] rows_data = new string[hang, dc];
+                        string[,] rows_data = new string[hang, soCot];
                         rows_data[0, 0] = "Khối lượng đào";
                         rows_data[1, 0] = "Khối lượng đắp";
                         rows_data[2, 0] = "Diện tích đào";
@@ -154,74 +154,74 @@ namespace IxtaZa
                         foreach (var item1 in cot)
                         {
                             headers.Add(Functions_SN.ConvertNumberToText(item1)); //Hàm đổi tên cột từ số sang chữ
-                            double a9 = 0;
-                            double a10 = 0;
-                            double a11 = 0;
-                            double a12 = 0;
-                            foreach (CellData item2 in aReturn)
+                            double klDao = 0;
+                            double klDap = 0;
+                            double dtDao = 0;
+                            double dtDap = 0;
+                            foreach (CellData item2 in dsCell)
                             {
                                 if (item2.Col == item1)
                                 {
                                     // Height difference and area are each rounded before they are
                                     // multiplied, and the product is rounded again. For example,
-                                    // with DH = -0.125, Area = 10.004 and kc = 2: a5 = -0.13, a6 =
-                                    // 10.00, a7 = -1.30.
-                                    double a5 = Math.Round(item2.DH, (int)kc, MidpointRounding.AwayFromZero);
-                                    double a6 = Math.Round(item2.Area, (int)kc, MidpointRounding.AwayFromZero);
-                                    double a7 = Math.Round(a5 * a6, (int)kc, MidpointRounding.AwayFromZero);
+                                    // with DH = -0.125, Area = 10.004 and soLe = 2: dh = -0.13, dienTich =
+                                    // 10.00, kl = -1.30.
+                                    double dh = Math.Round(item2.DH, soLe, MidpointRounding.AwayFromZero);
+                                    double dienTich = Math.Round(item2.Area, soLe, MidpointRounding.AwayFromZero);
+                                    double kl = Math.Round(dh * dienTich, soLe, MidpointRounding.AwayFromZero);
                                     // A negative product is counted as cut (đào) and anything else
                                     // as fill (đắp). In this layout a zero product adds 0 to fill
                                     // volume but still adds its area to fill area.
-                                    if (a7 < 0)
+                                    if (kl < 0)
                                     {
-                                        a9 += a7;
-                                        a11 += a6;
+                                        klDao += kl;
+                                        dtDao += dienTich;
                                     }
                                     else
                                     {
-                                        a10 += a7;
-                                        a12 += a6;
+                                        klDap += kl;
+                                        dtDap += dienTich;
                                     }
                                 }
                             }
-                            double a13 = Math.Round(a9, (int)kc, MidpointRounding.AwayFromZero);
-                            double a14 = Math.Round(a10, (int)kc, MidpointRounding.AwayFromZero);
-                            double a15 = Math.Round(a11, (int)kc, MidpointRounding.AwayFromZero);
-                            double a16 = Math.Round(a12, (int)kc, MidpointRounding.AwayFromZero);
-                            rows_data[0, i] = a13.ToString($"F{kc}");
-                            rows_data[1, i] = a14.ToString($"F{kc}");
-                            rows_data[2, i] = a15.ToString($"F{kc}");
-                            rows_data[3, i] = a16.ToString($"F{kc}");
+                            double klDaoTron = Math.Round(klDao, soLe, MidpointRounding.AwayFromZero);
+                            double klDapTron = Math.Round(klDap, soLe, MidpointRounding.AwayFromZero);
+                            double dtDaoTron = Math.Round(dtDao, soLe, MidpointRounding.AwayFromZero);
+                            double dtDapTron = Math.Round(dtDap, soLe, MidpointRounding.AwayFromZero);
+                            rows_data[0, i] = klDaoTron.ToString($"F{soLe}");
+                            rows_data[1, i] = klDapTron.ToString($"F{soLe}");
+                            rows_data[2, i] = dtDaoTron.ToString($"F{soLe}");
+                            rows_data[3, i] = dtDapTron.ToString($"F{soLe}");
                             i++;
-                            wg3 += a13;
-                            wg4 += a14;
-                            wg5 += a15;
-                            wg6 += a16;
+                            tongKLDao += klDaoTron;
+                            tongKLDap += klDapTron;
+                            tongDTDao += dtDaoTron;
+                            tongDTDap += dtDapTron;
                         }
                         // After the loop, i equals cot.Count + 1, which is the unit column. i + 1
-                        // is the last column, dc - 1, so the array bounds match the size set
+                        // is the last column, soCot - 1, so the array bounds match the size set
                         // above.
                         rows_data[0, i] = "m3";
                         rows_data[1, i] = "m3";
                         rows_data[2, i] = "m2";
                         rows_data[3, i] = "m2";
-                        rows_data[0, i + 1] = wg3.ToString($"F{kc}");
-                        rows_data[1, i + 1] = wg4.ToString($"F{kc}");
-                        rows_data[2, i + 1] = wg5.ToString($"F{kc}");
-                        rows_data[3, i + 1] = wg6.ToString($"F{kc}");
+                        rows_data[0, i + 1] = tongKLDao.ToString($"F{soLe}");
+                        rows_data[1, i + 1] = tongKLDap.ToString($"F{soLe}");
+                        rows_data[2, i + 1] = tongDTDao.ToString($"F{soLe}");
+                        rows_data[3, i + 1] = tongDTDap.ToString($"F{soLe}");
                         headers.Add("Đơn vị");
                         headers.Add("Tổng");
                         //tính tstoan mục kích thước phù hợp
-                        List<double> sYT = TinhChieuRongCacCot(headers, rows_data, Font);
-                        Functions.CreateTableManual(db, trans, dg.Value, hang, dc, Font * 3, sYT, "Phải", Font, headers, rows_data, "Bảng khối lượng theo cột - " + comboBox7.Text); //tạo bảng
+                        List<double> chieuRongCot = TinhChieuRongCacCot(headers, rows_data, coChu);
+                        Functions.CreateTableManual(db, trans, diemDatBang.Value, hang, soCot, coChu * 3, chieuRongCot, "Phải", coChu, headers, rows_data, "Bảng khối lượng theo cột - " + comboBox7.Text); //tạo bảng
                     }
                     else if (radioButton2.Checked)
                     {
                         // Five fixed columns with one row per distinct Row, plus one final row for
                         // the totals.
-                        int dc = 5;
-                        int hang = ruy.Count + 1;
-                        string[,] rows_data = new string[hang, dc];
+                        int soCot = 5;
+                        int hang = dsHang.Count + 1;
+                        string[,] rows_data = new string[hang, soCot];
                         List<string> headers = new List<string>();
                         headers.Add("Hàng");
                         headers.Add("Khối lượng đào (m3)");
@@ -229,64 +229,64 @@ namespace IxtaZa
                         headers.Add("Diện tích đào (m2)");
                         headers.Add("Diện tích đắp (m2)");
                         int i = 0;
-                        foreach (var item1 in ruy)
+                        foreach (var item1 in dsHang)
                         {
-                            double a9 = 0;
-                            double a10 = 0;
-                            double a11 = 0;
-                            double a12 = 0;
-                            foreach (CellData item2 in aReturn)
+                            double klDao = 0;
+                            double klDap = 0;
+                            double dtDao = 0;
+                            double dtDap = 0;
+                            foreach (CellData item2 in dsCell)
                             {
                                 if (item2.Row == item1)
                                 {
-                                    double a5 = Math.Round(item2.DH, (int)kc, MidpointRounding.AwayFromZero);
-                                    double a6 = Math.Round(item2.Area, (int)kc, MidpointRounding.AwayFromZero);
-                                    double a7 = Math.Round(a5 * a6, (int)kc, MidpointRounding.AwayFromZero);
-                                    if (a7 < 0)
+                                    double dh = Math.Round(item2.DH, soLe, MidpointRounding.AwayFromZero);
+                                    double dienTich = Math.Round(item2.Area, soLe, MidpointRounding.AwayFromZero);
+                                    double kl = Math.Round(dh * dienTich, soLe, MidpointRounding.AwayFromZero);
+                                    if (kl < 0)
                                     {
-                                        a9 += a7;
-                                        a11 += a6;
+                                        klDao += kl;
+                                        dtDao += dienTich;
                                     }
-                                    else if (a7 > 0)
+                                    else if (kl > 0)
                                     {
-                                        a10 += a7;
-                                        a12 += a6;
+                                        klDap += kl;
+                                        dtDap += dienTich;
                                     }
                                 }
                             }
-                            double a13 = Math.Round(a9, (int)kc, MidpointRounding.AwayFromZero);
-                            double a14 = Math.Round(a10, (int)kc, MidpointRounding.AwayFromZero);
-                            double a15 = Math.Round(a11, (int)kc, MidpointRounding.AwayFromZero);
-                            double a16 = Math.Round(a12, (int)kc, MidpointRounding.AwayFromZero);
-                            rows_data[i, 1] = a13.ToString($"F{kc}");
-                            rows_data[i, 2] = a14.ToString($"F{kc}");
-                            rows_data[i, 3] = a15.ToString($"F{kc}");
-                            rows_data[i, 4] = a16.ToString($"F{kc}");
-                            wg3 += a13;
-                            wg4 += a14;
-                            wg5 += a15;
-                            wg6 += a16;
+                            double klDaoTron = Math.Round(klDao, soLe, MidpointRounding.AwayFromZero);
+                            double klDapTron = Math.Round(klDap, soLe, MidpointRounding.AwayFromZero);
+                            double dtDaoTron = Math.Round(dtDao, soLe, MidpointRounding.AwayFromZero);
+                            double dtDapTron = Math.Round(dtDap, soLe, MidpointRounding.AwayFromZero);
+                            rows_data[i, 1] = klDaoTron.ToString($"F{soLe}");
+                            rows_data[i, 2] = klDapTron.ToString($"F{soLe}");
+                            rows_data[i, 3] = dtDaoTron.ToString($"F{soLe}");
+                            rows_data[i, 4] = dtDapTron.ToString($"F{soLe}");
+                            tongKLDao += klDaoTron;
+                            tongKLDap += klDapTron;
+                            tongDTDao += dtDaoTron;
+                            tongDTDap += dtDapTron;
                             // Row labels are the raw row numbers. Columns, in contrast, are
                             // converted to letters through ConvertNumberToText.
                             rows_data[i, 0] = item1.ToString();
                             i++;
                         }
                         rows_data[i, 0] = "Tổng";
-                        rows_data[i, 1] = wg3.ToString($"F{kc}");
-                        rows_data[i, 2] = wg4.ToString($"F{kc}");
-                        rows_data[i, 3] = wg5.ToString($"F{kc}");
-                        rows_data[i, 4] = wg6.ToString($"F{kc}");
+                        rows_data[i, 1] = tongKLDao.ToString($"F{soLe}");
+                        rows_data[i, 2] = tongKLDap.ToString($"F{soLe}");
+                        rows_data[i, 3] = tongDTDao.ToString($"F{soLe}");
+                        rows_data[i, 4] = tongDTDap.ToString($"F{soLe}");
                         //tính tstoan mục kích thước phù hợp
-                        List<double> sYT = TinhChieuRongCacCot(headers, rows_data, Font);
-                        Functions.CreateTableManual(db, trans, dg.Value, hang, dc, Font * 3, sYT, "Phải", Font, headers, rows_data, "Bảng khối lượng theo hàng - " + comboBox7.Text); //tạo bảng
+                        List<double> chieuRongCot = TinhChieuRongCacCot(headers, rows_data, coChu);
+                        Functions.CreateTableManual(db, trans, diemDatBang.Value, hang, soCot, coChu * 3, chieuRongCot, "Phải", coChu, headers, rows_data, "Bảng khối lượng theo hàng - " + comboBox7.Text); //tạo bảng
                     }
                     else if (radioButton5.Checked)
                     {
-                        int dc = 7;
+                        int soCot = 7;
                         // One row per cell plus the totals row. The cells are listed in the order
                         // they were read from the tree nodes.
-                        int hang = aReturn.Count + 1;
-                        string[,] rows_data = new string[hang, dc];
+                        int hang = dsCell.Count + 1;
+                        string[,] rows_data = new string[hang, soCot];
                         List<string> headers = new List<string>();
                         headers.Add("STT");
                         headers.Add("Tên ô");
@@ -296,54 +296,54 @@ namespace IxtaZa
                         headers.Add("Diện tích đào (m2)");
                         headers.Add("Diện tích đắp (m2)");
                         int i = 0;
-                        foreach (CellData item2 in aReturn)
+                        foreach (CellData item2 in dsCell)
                         {
-                            double a9 = 0;
-                            double a10 = 0;
-                            double a11 = 0;
-                            double a12 = 0;
-                            double a5 = Math.Round(item2.DH, (int)kc, MidpointRounding.AwayFromZero);
-                            double a6 = Math.Round(item2.Area, (int)kc, MidpointRounding.AwayFromZero);
-                            double a7 = Math.Round(a5 * a6, (int)kc, MidpointRounding.AwayFromZero);
-                            if (a7 < 0)
+                            double klDao = 0;
+                            double klDap = 0;
+                            double dtDao = 0;
+                            double dtDap = 0;
+                            double dh = Math.Round(item2.DH, soLe, MidpointRounding.AwayFromZero);
+                            double dienTich = Math.Round(item2.Area, soLe, MidpointRounding.AwayFromZero);
+                            double kl = Math.Round(dh * dienTich, soLe, MidpointRounding.AwayFromZero);
+                            if (kl < 0)
                             {
-                                a9 = a7;
-                                a11 = a6;
+                                klDao = kl;
+                                dtDao = dienTich;
                             }
-                            else if (a7 > 0)
+                            else if (kl > 0)
                             {
-                                a10 = a7;
-                                a12 = a6;
+                                klDap = kl;
+                                dtDap = dienTich;
                             }
-                            double a13 = Math.Round(a9, (int)kc, MidpointRounding.AwayFromZero);
-                            double a14 = Math.Round(a10, (int)kc, MidpointRounding.AwayFromZero);
-                            double a15 = Math.Round(a11, (int)kc, MidpointRounding.AwayFromZero);
-                            double a16 = Math.Round(a12, (int)kc, MidpointRounding.AwayFromZero);
+                            double klDaoTron = Math.Round(klDao, soLe, MidpointRounding.AwayFromZero);
+                            double klDapTron = Math.Round(klDap, soLe, MidpointRounding.AwayFromZero);
+                            double dtDaoTron = Math.Round(dtDao, soLe, MidpointRounding.AwayFromZero);
+                            double dtDapTron = Math.Round(dtDap, soLe, MidpointRounding.AwayFromZero);
                             rows_data[i, 0] = (i + 1).ToString();
                             rows_data[i, 1] = item2.Name;
-                            // This column shows the unrounded DH formatted to kc places, while the
-                            // volume columns use the rounded a5.
-                            rows_data[i, 2] = item2.DH.ToString($"F{kc}");
-                            rows_data[i, 3] = a13.ToString($"F{kc}");
-                            rows_data[i, 4] = a14.ToString($"F{kc}");
-                            rows_data[i, 5] = a15.ToString($"F{kc}");
-                            rows_data[i, 6] = a16.ToString($"F{kc}");
-                            wg3 += a13;
-                            wg4 += a14;
-                            wg5 += a15;
-                            wg6 += a16;
+                            // This column shows the unrounded DH formatted to soLe places, while the
+                            // volume columns use the rounded dh.
+                            rows_data[i, 2] = item2.DH.ToString($"F{soLe}");
+                            rows_data[i, 3] = klDaoTron.ToString($"F{soLe}");
+                            rows_data[i, 4] = klDapTron.ToString($"F{soLe}");
+                            rows_data[i, 5] = dtDaoTron.ToString($"F{soLe}");
+                            rows_data[i, 6] = dtDapTron.ToString($"F{soLe}");
+                            tongKLDao += klDaoTron;
+                            tongKLDap += klDapTron;
+                            tongDTDao += dtDaoTron;
+                            tongDTDap += dtDapTron;
                             i++;
                         }
                         // The totals row leaves columns 1 and 2 null. The width estimate treats
-                        // null text as FontSize * 2.
+                        // null text as fontSize * 2.
                         rows_data[i, 0] = "Tổng";
-                        rows_data[i, 3] = wg3.ToString($"F{kc}");
-                        rows_data[i, 4] = wg4.ToString($"F{kc}");
-                        rows_data[i, 5] = wg5.ToString($"F{kc}");
-                        rows_data[i, 6] = wg6.ToString($"F{kc}");
+                        rows_data[i, 3] = tongKLDao.ToString($"F{soLe}");
+                        rows_data[i, 4] = tongKLDap.ToString($"F{soLe}");
+                        rows_data[i, 5] = tongDTDao.ToString($"F{soLe}");
+                        rows_data[i, 6] = tongDTDap.ToString($"F{soLe}");
                         //tính tstoan mục kích thước phù hợp
-                        List<double> sYT = TinhChieuRongCacCot(headers, rows_data, Font);
-                        Functions.CreateTableManual(db, trans, dg.Value, hang, dc, Font * 3, sYT, "Phải", Font, headers, rows_data, "Bảng khối lượng theo ô - " + comboBox7.Text); //tạo bảng
+                        List<double> chieuRongCot = TinhChieuRongCacCot(headers, rows_data, coChu);
+                        Functions.CreateTableManual(db, trans, diemDatBang.Value, hang, soCot, coChu * 3, chieuRongCot, "Phải", coChu, headers, rows_data, "Bảng khối lượng theo ô - " + comboBox7.Text); //tạo bảng
                     }
                     // Committing happens only on the success path. None of the radio buttons being
                     // checked still commits, with no table created.
@@ -357,12 +357,12 @@ namespace IxtaZa
         /// cells in that column. Headers beyond the column count are ignored, and a missing header
         /// is skipped.
         /// </summary>
-        private static List<double> TinhChieuRongCacCot(List<string> headers, string[,] rows_data, double FontSize)
+        private static List<double> TinhChieuRongCacCot(List<string> headers, string[,] rows_data, double fontSize)
         {
             int countRow = rows_data.GetLength(0); // Lấy số dòng
             int columnCount = rows_data.GetLength(1); // Lấy số cột
 
-            List<double> tongDoDai = new List<double>();
+            List<double> chieuRongCacCot = new List<double>();
 
             for (int j = 0; j < columnCount; j++)
             {
@@ -371,7 +371,7 @@ namespace IxtaZa
                 // Kiểm tra header tồn tại và tính rộng của nó
                 if (headers != null && j < headers.Count)
                 {
-                    double headerWidth = TinhChieuRongText(headers[j], FontSize);
+                    double headerWidth = TinhChieuRongText(headers[j], fontSize);
                     if (headerWidth > maxWidth)
                         maxWidth = headerWidth;
                 }
@@ -379,31 +379,31 @@ namespace IxtaZa
                 // Duyệt từng hàng trong cột
                 for (int i = 0; i < countRow; i++)
                 {
-                    double textWidth = TinhChieuRongText(rows_data[i, j], FontSize);
+                    double textWidth = TinhChieuRongText(rows_data[i, j], fontSize);
 
                     if (textWidth > maxWidth)
                         maxWidth = textWidth;
                 }
-                tongDoDai.Add(maxWidth);
+                chieuRongCacCot.Add(maxWidth);
             }
-            return tongDoDai;
+            return chieuRongCacCot;
         }
 
         /// <summary>
-        /// This is a rough width estimate, not a measured one. With FontSize 2.5, "123.45" gives 6
+        /// This is a rough width estimate, not a measured one. With fontSize 2.5, "123.45" gives 6
         /// * 2.5 * 0.65 + 7.5 = 17.25.
         /// </summary>
-        private static double TinhChieuRongText(string text, double FontSize)
+        private static double TinhChieuRongText(string text, double fontSize)
         {
             if (string.IsNullOrEmpty(text))
-                return FontSize * 2;
+                return fontSize * 2;
 
             // Hệ số rộng trung bình cho mỗi ký tự
             double hesoRong = 0.65;
-            // Lề trái + phải = FontSize×3
-            double doRongMargin = FontSize * 3;
+            // Lề trái + phải = fontSize×3
+            double doRongMargin = fontSize * 3;
 
-            return (text.Length * FontSize * hesoRong) + doRongMargin;
+            return (text.Length * fontSize * hesoRong) + doRongMargin;
         }
 
         /// <summary>
@@ -423,12 +423,12 @@ namespace IxtaZa
                     // Xây dựng danh sách ô đã chọn
                     foreach (ListViewItem item in listView1.CheckedItems)
                     {
-                        CheckedCellData br = new CheckedCellData();
+                        CheckedCellData checkedRow = new CheckedCellData();
                         // SubItems[1] and [2] must hold the land-lot name and the cell name.
                         // Matching is by exact string equality on both.
-                        br.TenLoDat = item.SubItems[1].Text;
-                        br.TenO = item.SubItems[2].Text;
-                        checkedcell.Add(br);
+                        checkedRow.TenLoDat = item.SubItems[1].Text;
+                        checkedRow.TenO = item.SubItems[2].Text;
+                        checkedcell.Add(checkedRow);
                     }
 
                     if (checkedcell.Count == 0)
@@ -437,17 +437,17 @@ namespace IxtaZa
                         return;
                     }
 
-                    List<TreeNodeData> tn = Functions.Dictionary_Xrecord_DocDuLieuAnTuNOD_Tong<List<TreeNodeData>>(trans, db, "SYVENIX_TreeNode_BeMat");
+                    List<TreeNodeData> dsTreeNode = Functions.Dictionary_Xrecord_DocDuLieuAnTuNOD_Tong<List<TreeNodeData>>(trans, db, "SYVENIX_TreeNode_BeMat");
                     // Duyệt qua tất cả CellData và kiểm tra xem có trong danh sách checked không
-                    foreach (TreeNodeData item1 in tn)
+                    foreach (TreeNodeData item1 in dsTreeNode)
                     {
                         if (item1.NodeType == "CELL_DATA")
                         {
                             foreach (string item2 in item1.EntityHandles)
                             {
-                                ObjectId a = Functions.ConvertHandleToObjectId(db, item2);
-                                CellData b = Functions.Dictionary_Xrecord_DocDuLieuAnTuEnt<CellData>(trans, a, "SYVENIX_CellInfo_An_Block");
-                                if (b != null)
+                                ObjectId id = Functions.ConvertHandleToObjectId(db, item2);
+                                CellData cell = Functions.Dictionary_Xrecord_DocDuLieuAnTuEnt<CellData>(trans, id, "SYVENIX_CellInfo_An_Block");
+                                if (cell != null)
                                 {
                                     bool shouldInclude = false;
 
@@ -456,7 +456,7 @@ namespace IxtaZa
                                     {
                                         // A cell is included only if both its lot name and its
                                         // cell name match the same checked row.
-                                        if (checkedItem.TenLoDat == b.TenLoDat && checkedItem.TenO == b.Name)
+                                        if (checkedItem.TenLoDat == cell.TenLoDat && checkedItem.TenO == cell.Name)
                                         {
                                             shouldInclude = true;
                                             break;
@@ -465,7 +465,7 @@ namespace IxtaZa
 
                                     if (shouldInclude)
                                     {
-                                        cells.Add(b);
+                                        cells.Add(cell);
                                     }
                                 }
                             }
@@ -474,9 +474,9 @@ namespace IxtaZa
                         {
                             foreach (string item2 in item1.EntityHandles)
                             {
-                                ObjectId a = Functions.ConvertHandleToObjectId(db, item2);
-                                NodeData b = Functions.Dictionary_Xrecord_DocDuLieuAnTuEnt<NodeData>(trans, a, "SYVENIX_NodeInfo_An_Block");
-                                if (b != null)
+                                ObjectId id = Functions.ConvertHandleToObjectId(db, item2);
+                                NodeData node = Functions.Dictionary_Xrecord_DocDuLieuAnTuEnt<NodeData>(trans, id, "SYVENIX_NodeInfo_An_Block");
+                                if (node != null)
                                 {
                                     bool shouldInclude = false;
                                     // Kiểm tra xem Node này có trong danh sách đã chọn không
@@ -485,7 +485,7 @@ namespace IxtaZa
                                         // A node that touches several checked cells is still added
                                         // only once per handle, because the loop breaks on the
                                         // first match.
-                                        if (checkedItem.TenLoDat == b.TenLoDat && b.listCellName.Contains(checkedItem.TenO))
+                                        if (checkedItem.TenLoDat == node.TenLoDat && node.listCellName.Contains(checkedItem.TenO))
                                         {
                                             shouldInclude = true;
                                             break;
@@ -494,7 +494,7 @@ namespace IxtaZa
 
                                     if (shouldInclude)
                                     {
-                                        nodes.Add(b);
+                                        nodes.Add(node);
                                     }
                                 }
                             }
@@ -502,12 +502,12 @@ namespace IxtaZa
                     }
                     // Here decimals are chosen by the combo text, not by the index as in
                     // button26_Click. Any other text keeps 2 decimals.
-                    int kc = 2;
-                    if (comboBox1.Text == "0.0") kc = 1;
-                    if (comboBox1.Text == "0.00") kc = 2;
-                    if (comboBox1.Text == "0.000") kc = 3;
+                    int soLe = 2;
+                    if (comboBox1.Text == "0.0") soLe = 1;
+                    if (comboBox1.Text == "0.00") soLe = 2;
+                    if (comboBox1.Text == "0.000") soLe = 3;
                     //xử lý tạo bảng
-                    Export_SN.XuatExcelDonGian(cells, nodes, checkBox2.Checked, checkBox3.Checked, kc);
+                    Export_SN.XuatExcelDonGian(cells, nodes, checkBox2.Checked, checkBox3.Checked, soLe);
                     trans.Commit();
                 }
             }
@@ -579,10 +579,10 @@ namespace IxtaZa
                     string csValue = item.SubItems[3].Text;
 
                     // Chuyển đổi sang số để so sánh
-                    if (double.TryParse(csValue, out double coDoThuc))
+                    if (double.TryParse(csValue, out double chenhCao))
                     {
                         // Nếu giá trị âm (<0) thì tick chọn
-                        if (coDoThuc < 0)
+                        if (chenhCao < 0)
                         {
                             item.Checked = true;
                             count++;
@@ -617,10 +617,10 @@ namespace IxtaZa
                     string csValue = item.SubItems[3].Text;
 
                     // Chuyển đổi sang số để so sánh
-                    if (double.TryParse(csValue, out double coDoThuc))
+                    if (double.TryParse(csValue, out double chenhCao))
                     {
                         // Nếu giá trị dương (>0) thì tick chọn
-                        if (coDoThuc > 0)
+                        if (chenhCao > 0)
                         {
                             item.Checked = true;
                             count++;
@@ -947,8 +947,7 @@ namespace IxtaZa
                 {
                     if (item != null)
                     {
-                        string lo = item.ToString();
-                        ListTenLo.Add(lo);
+                        ListTenLo.Add(item.ToString());
                     }
                 }
                 CL_Xrecord.Save_ListString_WithKey_NoSelect(db, ListTenLo, "SYVENIX_ListTenLoDat");

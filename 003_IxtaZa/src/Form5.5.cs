@@ -66,7 +66,7 @@ namespace IxtaZa
                             bool isTaoThanhCong = false;
                             // This keeps its default value if neither branch draws anything. That
                             // default is what gets recorded in the new node's handle set.
-                            Handle handleBe = new Handle();
+                            Handle handleDuongBao = new Handle();
                             // Làm găng hình polyline trước
                             foreach (TreeNode node_child in node2.Nodes.Cast<TreeNode>().OrderBy(n => (n.Tag as TreeNodeData).NodeType == "TALUY" ? 0 : 1))
                             {
@@ -87,7 +87,7 @@ namespace IxtaZa
                                         Functions.DrawEntity(pl, tr, db);
                                         // With several slope polylines, all are drawn, but only
                                         // the handle of the last one drawn is kept for the node.
-                                        handleBe = pl.Handle;
+                                        handleDuongBao = pl.Handle;
                                         isTaoThanhCong = true;
                                     }
 
@@ -113,7 +113,7 @@ namespace IxtaZa
                                         // Lấy đường bao của tam giác
                                         Polyline duongBao = Functions_SN.LayDuongBaoTuLuoiTamGiac(tamGiacs, "SYVENIX_Layer_BaoLuoiOVuong");
                                         Functions.DrawEntity(duongBao, tr, db);
-                                        handleBe = duongBao.Handle;
+                                        handleDuongBao = duongBao.Handle;
                                         isTaoThanhCong = true;
                                         // Tên bề mặt
                                         Functions.Dictionary_Xrecord_LuuDuLieuAnVaoEnt<string>(tr, duongBao.Id, node2.Text, "SYVENIX_TenLoDat");
@@ -121,7 +121,7 @@ namespace IxtaZa
                                 }
                             }
                             // Đọc dữ liệu node tổng 
-                            List<TreeNodeData> listNodeData2 = Functions.Dictionary_Xrecord_DocDuLieuAnTuNOD_Tong<List<TreeNodeData>>(tr, db, "SYVENIX_TreeNode_BeMat");
+                            List<TreeNodeData> listTreeNodesData = Functions.Dictionary_Xrecord_DocDuLieuAnTuNOD_Tong<List<TreeNodeData>>(tr, db, "SYVENIX_TreeNode_BeMat");
                             // Thêm dữ liệu
 
                             TreeNodeData newData = new TreeNodeData();
@@ -132,10 +132,10 @@ namespace IxtaZa
                             // children.
                             newData.Order = node2.Nodes.Count;
                             newData.NodeType = "DUONGBAO";
-                            newData.EntityHandles.Add(handleBe.ToString());
-                            listNodeData2.Add(newData);
+                            newData.EntityHandles.Add(handleDuongBao.ToString());
+                            listTreeNodesData.Add(newData);
                             
-                            Functions.Dictionary_Xrecord_LuuDuLieuAnVaoNOD_Tong<List<TreeNodeData>>(tr, db, listNodeData2, "SYVENIX_TreeNode_BeMat");
+                            Functions.Dictionary_Xrecord_LuuDuLieuAnVaoNOD_Tong<List<TreeNodeData>>(tr, db, listTreeNodesData, "SYVENIX_TreeNode_BeMat");
                             // The tree view is rebuilt after each surface so it reflects the list
                             // just saved.
                             XayLaiTreeView();
@@ -204,21 +204,21 @@ namespace IxtaZa
                         // Chứa các o vuông đã chia
                         HashSet<string> o_vuong = new HashSet<string>();
                         // Chứa các lỗ thủng
-                        List<Polyline> polyline_List = new List<Polyline>();
+                        List<Polyline> loThungList = new List<Polyline>();
                         // Chứa đối tượng cần tạo ô vuông 
-                        List<Polyline> Face_Polyline_list = new List<Polyline>();
+                        List<Polyline> duongBaoList = new List<Polyline>();
 
                         // Tạo Layer
                         Functions.TaoLayerNeuChuaCo(tr, db, "SYVENIX_Layer_LuoiOvuong", 7);
                         // Lưu trữ CS
-                        Matrix3d saveWP = ed.CurrentUserCoordinateSystem;
+                        Matrix3d savedUcs = ed.CurrentUserCoordinateSystem;
 
 
                         // Lưu trữ góc xoay
                         Matrix3d matrix_Quay = Matrix3d.Identity;
                         // This is reset per surface, so each surface's grid is anchored at the
                         // first vertex of its own boundary.
-                        bool isOrigin = false;
+                        bool hasRotation = false;
                         // Phục vụ quay
                         Extents3d? extents3D = null;
                         ObjectId id_duongbao_matbang = ObjectId.Null;
@@ -249,7 +249,7 @@ namespace IxtaZa
                                 {
                                     ObjectId id = Functions.ConvertHandleToObjectId(db, handle_poly);
                                     Polyline po = tr.GetObject(id, OpenMode.ForRead) as Polyline;
-                                    polyline_List.Add(po);
+                                    loThungList.Add(po);
                                 }
                             }
                         }
@@ -262,7 +262,7 @@ namespace IxtaZa
                         {
                             po_boundary = tr.GetObject(id_duongbao_matbang, OpenMode.ForRead) as Polyline;
                             if (po_boundary != null)
-                                Face_Polyline_list.Add(po_boundary);
+                                duongBaoList.Add(po_boundary);
 
                         }
                         else
@@ -273,16 +273,16 @@ namespace IxtaZa
                         
 
                         //// Tìm đường bao phù hợp với góc cạnh lần đầu tiên
-                        if (!isOrigin && po_boundary != null)
+                        if (!hasRotation && po_boundary != null)
                         {
                             // Degrees are converted to radians; for example, 30 degrees gives
                             // about 0.5236 radians. Rotation is about Z through the boundary's
                             // first vertex.
-                            double angle_vaothuc = Goc_xoay * (Math.PI / 180.0);
-                            Point3d srtPoint = po_boundary.GetPoint3dAt(0);
-                            matrix_Quay = Matrix3d.Rotation(angle_vaothuc, Vector3d.ZAxis, srtPoint);
+                            double gocXoayRad = Goc_xoay * (Math.PI / 180.0);
+                            Point3d startPoint = po_boundary.GetPoint3dAt(0);
+                            matrix_Quay = Matrix3d.Rotation(gocXoayRad, Vector3d.ZAxis, startPoint);
 
-                            isOrigin = true;
+                            hasRotation = true;
                         }
                         // A clone is transformed so the stored boundary itself is not moved. The
                         // clone is disposed when this block ends.
@@ -292,13 +292,13 @@ namespace IxtaZa
                             {
                                 // Đưa đường bao về điểm origin
                                 po_clone.TransformBy(matrix_Quay.Inverse());
-                                Extents3d extens = po_clone.GeometricExtents;
+                                Extents3d cloneExtents = po_clone.GeometricExtents;
                                 if (!extents3D.HasValue)
-                                    extents3D = extens;
+                                    extents3D = cloneExtents;
                                 else
                                 {
                                     Extents3d temp_ext3d = extents3D.Value;
-                                    temp_ext3d.AddExtents(extens);
+                                    temp_ext3d.AddExtents(cloneExtents);
                                     extents3D = temp_ext3d;
                                 }
                             }
@@ -309,31 +309,31 @@ namespace IxtaZa
                             Point3d minPoint = extents3D.Value.MinPoint;
                             Point3d maxPoint = extents3D.Value.MaxPoint;
 
-                            double boundary_length = Math.Abs(maxPoint.X - minPoint.X);
-                            double boundary_len_Y = Math.Abs(maxPoint.Y - minPoint.Y);
+                            double boundaryWidth = Math.Abs(maxPoint.X - minPoint.X);
+                            double boundaryHeight = Math.Abs(maxPoint.Y - minPoint.Y);
                             // For example, a width of 95 with spacing 10 gives 10 columns. The
                             // loops run up to count + 1, but the break at the end of each row or
                             // column stops them once the offset passes the extent.
-                            int countX = (int) Math.Ceiling(boundary_length / Khoangcach_X);
-                            int countY = (int)Math.Ceiling(boundary_len_Y / Khoangcach_Y);
+                            int countX = (int) Math.Ceiling(boundaryWidth / Khoangcach_X);
+                            int countY = (int)Math.Ceiling(boundaryHeight / Khoangcach_Y);
                             // This total is used only for progress. The extra loop pass can make
                             // count exceed it, which is why the percentage is capped.
                             int total = countX * countY;
                             int count = 0;
                             int old_percent = 0;
-                            double set_y = 0;
+                            double offsetY = 0;
                             var ms = (BlockTableRecord)tr.GetObject(db.CurrentSpaceId, OpenMode.ForWrite);
                             // Tạo theo chế độ UCS_origin và quay theo đường bao
                             for (int y = 0; y < countY + 1; y++)
                             {
-                                double duplicate_matrixX = 0;
+                                double offsetX = 0;
                                 for (int x = 0; x < countX + 1; x++)
                                 {
                                     // vẽ từ điểm trái dưới hình chữ nhật giới hạn của ban đầu
-                                    Point3d og1 = new Point3d(minPoint.X + duplicate_matrixX, minPoint.Y + set_y, minPoint.Z);
-                                    Point3d og2 = new Point3d(minPoint.X + duplicate_matrixX, minPoint.Y + set_y + Khoangcach_Y, minPoint.Z);
-                                    Point3d og3 = new Point3d(minPoint.X + Khoangcach_X + duplicate_matrixX, minPoint.Y + set_y + Khoangcach_Y, minPoint.Z);
-                                    Point3d og4 = new Point3d(minPoint.X + Khoangcach_X + duplicate_matrixX, minPoint.Y + set_y, minPoint.Z);
+                                    Point3d og1 = new Point3d(minPoint.X + offsetX, minPoint.Y + offsetY, minPoint.Z);
+                                    Point3d og2 = new Point3d(minPoint.X + offsetX, minPoint.Y + offsetY + Khoangcach_Y, minPoint.Z);
+                                    Point3d og3 = new Point3d(minPoint.X + Khoangcach_X + offsetX, minPoint.Y + offsetY + Khoangcach_Y, minPoint.Z);
+                                    Point3d og4 = new Point3d(minPoint.X + Khoangcach_X + offsetX, minPoint.Y + offsetY, minPoint.Z);
                                     // Chuyển toạ độ theo góc xoay của đường bao
                                     Point3d target_point1 = og1.TransformBy(matrix_Quay);
                                     Point3d target_point2 = og2.TransformBy(matrix_Quay);
@@ -363,9 +363,9 @@ namespace IxtaZa
                                                 // The boundary region is rebuilt and the holes are
                                                 // subtracted again for every cell, so each cell
                                                 // starts from an unmodified boundary.
-                                                if (Face_Polyline_list.Count > 0)
+                                                if (duongBaoList.Count > 0)
                                                 {
-                                                    foreach (Polyline poly in Face_Polyline_list)
+                                                    foreach (Polyline poly in duongBaoList)
                                                     {
                                                         if (poly == null) continue;
                                                         if (!poly.Closed)
@@ -390,11 +390,11 @@ namespace IxtaZa
                                                             try
                                                             {
                                                                 List<Region> subBoundary = new List<Region>();
-                                                                if (polyline_List.Count > 0)
+                                                                if (loThungList.Count > 0)
                                                                 {
 
 
-                                                                    foreach (Polyline po_sub in polyline_List)
+                                                                    foreach (Polyline po_sub in loThungList)
                                                                     {
                                                                         // Holes are moved to the boundary's elevation so
                                                                         // that both regions lie in the same plane for the
@@ -446,7 +446,7 @@ namespace IxtaZa
                                                         if (region_giao != null)
                                                         {
                                                             
-                                                            List<Polyline> povs_intersections = new List<Polyline>();
+                                                            List<Polyline> phanGiao = new List<Polyline>();
                                                             try
                                                             {
                                                                 // Kiểm tra xem nếu hình giao đó đã bằng lưới thực tế thì không sử dụng chức năng này
@@ -456,12 +456,12 @@ namespace IxtaZa
                                                                     Polyline pol = localPolyline.Clone() as Polyline;
                                                                     if (pol != null)
                                                                     {
-                                                                        povs_intersections.Add(pol);
+                                                                        phanGiao.Add(pol);
 
                                                                     }
                                                                 }
                                                                 else if (region_giao.Area >= 0.000001)
-                                                                    povs_intersections = Functions.ConvertRegionToPolylines(region_giao, tr, db, ed);
+                                                                    phanGiao = Functions.ConvertRegionToPolylines(region_giao, tr, db, ed);
                                                                
                                                             }
                                                             finally
@@ -470,7 +470,7 @@ namespace IxtaZa
                                                                 // the conversion succeeded.
                                                                 if (region_giao != null && !region_giao.IsDisposed) region_giao.Dispose();
                                                             }
-                                                            foreach (Polyline pol2 in povs_intersections)
+                                                            foreach (Polyline pol2 in phanGiao)
                                                             {
                                                                 pol2.Layer = "SYVENIX_Layer_LuoiOvuong";
                                                                 Functions.DrawEntity(pol2, tr, db);
@@ -482,7 +482,7 @@ namespace IxtaZa
                                                                 
 
 
-                                                                Point3d? po3d = null;
+                                                                Point3d? trongTam = null;
                                                                 Region region_pol = Functions.ConvertPolylineToRegion(pol2);
                                                                 if (region_pol != null)
                                                                 {
@@ -492,7 +492,7 @@ namespace IxtaZa
                                                                         // The centroid is taken from a temporary region of
                                                                         // the piece. If the region cannot be built, TrongTam
                                                                         // keeps its default value.
-                                                                        po3d = Functions.Get_TrongTamRegion(region_pol);
+                                                                        trongTam = Functions.Get_TrongTamRegion(region_pol);
                                                                     }
                                                                     finally
                                                                     {
@@ -509,14 +509,14 @@ namespace IxtaZa
                                                                 daGiac.Width_nguyenBan = Khoangcach_X;
                                                                 daGiac.Height_nguyenBan = Khoangcach_Y;
                                                                 daGiac.NumberVertex = pol2.NumberOfVertices;
-                                                                daGiac.Cell_Name = Functions_SN.ConvertNumberToText(x + 1) + (y + 1).ToString();
+                                                                daGiac.Cell_Name = Functions_SN.ConvertNumberToText(x + 1) + (y + 1);
                                                                 daGiac.Area = pol2.Area;
                                                                 // The lot name comes from the boundary's
                                                                 // "SYVENIX_TenLoDat" entry, which is written when the
                                                                 // boundary is built from triangles.
                                                                 daGiac.TenLoDat = Functions.Dictionary_Xrecord_DocDuLieuAnTuEnt<string>(tr, poly.Id, "SYVENIX_TenLoDat");
                                                                 // kiện trong tâm chưa gán 
-                                                                if (po3d != null) daGiac.TrongTam = po3d.Value;
+                                                                if (trongTam != null) daGiac.TrongTam = trongTam.Value;
                                                                 // Each piece carries its own cell data under
                                                                 // "SYVENIX_CellInfo_An_DaGiac".
                                                                 Functions.Dictionary_Xrecord_LuuDuLieuAnVaoEnt<DaGiac>(tr, pol2.Id, daGiac, "SYVENIX_CellInfo_An_DaGiac");
@@ -557,23 +557,23 @@ namespace IxtaZa
                                             Functions.UpdateProcess(old_percent);
                                         }
                                     }
-                                    duplicate_matrixX += Khoangcach_X;
+                                    offsetX += Khoangcach_X;
                                     // The column loop ends once the next cell would start beyond
                                     // the boundary's width.
-                                    if (duplicate_matrixX > boundary_length) break;
+                                    if (offsetX > boundaryWidth) break;
                                 }
 
-                                set_y += Khoangcach_Y;
+                                offsetY += Khoangcach_Y;
 
                                 // The row loop ends once the next row would start beyond the
                                 // boundary's height.
-                                if (set_y > boundary_len_Y) break;
+                                if (offsetY > boundaryHeight) break;
                             }
                         }
                        // Lưu dữ liệu 
                        
                         // Đọc dữ liệu node tổng 
-                        List<TreeNodeData> listNodeData2 = Functions.Dictionary_Xrecord_DocDuLieuAnTuNOD_Tong<List<TreeNodeData>>(tr, db, "SYVENIX_TreeNode_BeMat");
+                        List<TreeNodeData> listTreeNodesData = Functions.Dictionary_Xrecord_DocDuLieuAnTuNOD_Tong<List<TreeNodeData>>(tr, db, "SYVENIX_TreeNode_BeMat");
                         // Thêm dữ liệu
                         TreeNodeData newData = new TreeNodeData();
                         // The node text shows how many cell pieces were drawn for this surface.
@@ -583,10 +583,10 @@ namespace IxtaZa
                         newData.Order = node2.Nodes.Count;
                         newData.NodeType = "OVUONG";
                         newData.EntityHandles = o_vuong;
-                        listNodeData2.Add(newData);
-                        Functions.Dictionary_Xrecord_LuuDuLieuAnVaoNOD_Tong<List<TreeNodeData>>(tr, db, listNodeData2, "SYVENIX_TreeNode_BeMat");
+                        listTreeNodesData.Add(newData);
+                        Functions.Dictionary_Xrecord_LuuDuLieuAnVaoNOD_Tong<List<TreeNodeData>>(tr, db, listTreeNodesData, "SYVENIX_TreeNode_BeMat");
                         // This restores the UCS that was saved at the start of this surface.
-                        ed.CurrentUserCoordinateSystem = saveWP;
+                        ed.CurrentUserCoordinateSystem = savedUcs;
                     }
 
                     // All surfaces are committed together. An exception before this point discards

@@ -41,7 +41,7 @@ namespace IxtaZa
                     {
 
                         //------------------------ PHẦN INPUT -------------------------
-                        List<string> treeNodes = new List<string>();
+                        List<string> tenBeMatTuNhien = new List<string>();
                         // The selection is captured before the dialog opens. Its Tag decides later
                         // which design surfaces are processed.
                         TreeNode selectedNode = treeView1.SelectedNode;
@@ -55,12 +55,12 @@ namespace IxtaZa
                             {
                                 foreach (TreeNode subNode in node.Nodes)
                                 {
-                                    treeNodes.Add(subNode.Text);
+                                    tenBeMatTuNhien.Add(subNode.Text);
                                 }
                             }
                         }
 
-                        Form10 form10 = new Form10(treeNodes);
+                        Form10 form10 = new Form10(tenBeMatTuNhien);
                         // ------------ XỬ LÝ DIALOG ------------------
                         if (form10.ShowDialog() != DialogResult.OK) return;
 
@@ -129,14 +129,14 @@ namespace IxtaZa
                         List<TamGiac> LuoiTamGiac = Functions_SN.Get_info_LuoiTamGiacByFace(faces);
 
                         // ======= TÌM NODE ĐANG ĐƯỢC CHỌN TRONG TREE ==========
-                        TreeNodeData node1 = selectedNode.Tag as TreeNodeData;
+                        TreeNodeData selectedData = selectedNode.Tag as TreeNodeData;
                         var selectedNodes = new List<TreeNode>();
 
                         // Only two node types lead to a calculation. A design root takes all of
                         // its direct BE_MAT_THIET_KE children, and a single design surface takes
                         // itself. Any other selection leaves the list empty, so the loop does
                         // nothing and the commit below writes no change.
-                        if (node1.NodeType == "BE_MAT_THIET_KE_ROOT")
+                        if (selectedData.NodeType == "BE_MAT_THIET_KE_ROOT")
                         {
                             foreach (TreeNode child in selectedNode.Nodes)
                             {
@@ -145,7 +145,7 @@ namespace IxtaZa
                                     selectedNodes.Add(child);
                             }
                         }
-                        else if (node1.NodeType == "BE_MAT_THIET_KE")
+                        else if (selectedData.NodeType == "BE_MAT_THIET_KE")
                         {
                             selectedNodes.Add(selectedNode);
                         }
@@ -156,7 +156,7 @@ namespace IxtaZa
                             // The id of this node becomes the ParentId of the two result nodes
                             // created below.
                             TreeNodeData nodeData = tn.Tag as TreeNodeData;
-                            string texxt = tn.Text;
+                            string tenBeMat = tn.Text;
 
                             List<Face> faces_Thietke = new List<Face>();
                             List<ObjectId> OvuongObIds = new List<ObjectId>();
@@ -213,36 +213,36 @@ namespace IxtaZa
                             // Both dictionaries are keyed by "x,y" and start empty. The
                             // interpolation call fills them, and the cell volume call only reads
                             // them, so the interpolation must run first.
-                            Dictionary<string, double> DictioraryNode_SauDao = new Dictionary<string, double>(); // Key: "x,y", Value: SauDao
-                            Dictionary<string, double> DictioraryNode_SauDap = new Dictionary<string, double>(); // Key: "x,y", Value: SauDap
+                            Dictionary<string, double> dictZ_TN = new Dictionary<string, double>(); // Key: "x,y", Value: cao độ tự nhiên
+                            Dictionary<string, double> dictZ_TK = new Dictionary<string, double>(); // Key: "x,y", Value: cao độ thiết kế
 
                             // The returned strings are stored as the result node's entity handles.
                             // Hide, show, select and erase on that node then act on those objects.
-                            HashSet<string> Data_NOD = Functions_SN.NoiSuyCaoDoNode_ToanBoLuoiOvuong(tr, db, ed, LuoiOVuong, LuoiTamGiac, LuoiTamGiac_Thietke, DictioraryNode_SauDao, DictioraryNode_SauDap, texxt);
+                            HashSet<string> handlesNut = Functions_SN.NoiSuyCaoDoNode_ToanBoLuoiOvuong(tr, db, ed, LuoiOVuong, LuoiTamGiac, LuoiTamGiac_Thietke, dictZ_TN, dictZ_TK, tenBeMat);
                             // The rounding choice made in the dialog is passed on to the cell
                             // volumes.
-                            HashSet<string> Data_CELL = Functions_SN.TinhKhoiLuongCellToanBoLuoi(tr, db, ed, LuoiOVuong, DictioraryNode_SauDao, DictioraryNode_SauDap, form10.LamTron, texxt);
+                            HashSet<string> handlesO = Functions_SN.TinhKhoiLuongCellToanBoLuoi(tr, db, ed, LuoiOVuong, dictZ_TN, dictZ_TK, form10.LamTron, tenBeMat);
 
                             // Lưu dữ liệu vào tree view
                             TreeNodeData celldata = new TreeNodeData();
-                            celldata.Text = $"Dữ liệu ô ({Data_CELL.Count})";
+                            celldata.Text = $"Dữ liệu ô ({handlesO.Count})";
                             celldata.ParentId = nodeData.NodeId;
                             // A fresh id is made on every run, so running the command again adds
                             // new result nodes beside the earlier ones instead of replacing them.
                             celldata.NodeId = Guid.NewGuid().ToString("N");
                             celldata.NodeType = "CELL_DATA";
                             celldata.Order = tn.Nodes.Count;
-                            celldata.EntityHandles = Data_CELL;
+                            celldata.EntityHandles = handlesO;
                             listTreeNodesData.Add(celldata);
 
 
                             TreeNodeData nutdata = new TreeNodeData();
-                            nutdata.Text = $"Dữ liệu Nút ({Data_NOD.Count})";
+                            nutdata.Text = $"Dữ liệu Nút ({handlesNut.Count})";
                             nutdata.ParentId = nodeData.NodeId;
                             nutdata.NodeId = Guid.NewGuid().ToString("N");
                             nutdata.NodeType = "NODE_DATA";
                             nutdata.Order = tn.Nodes.Count;
-                            nutdata.EntityHandles = Data_NOD;
+                            nutdata.EntityHandles = handlesNut;
                             listTreeNodesData.Add(nutdata);
                             // The whole list is written back under the same key it was read from.
                             // Because this happens inside the open transaction, none of it is kept

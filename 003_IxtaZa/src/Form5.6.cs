@@ -51,7 +51,7 @@ namespace IxtaZa
                         // BMTN.
                         foreach (TreeNode node in treeView1.Nodes)
                         {
-                            if (node.Name == "Node0")
+                            if (node.Name == NodeId_GocTuNhien)
                             {
                                 foreach (TreeNode subNode in node.Nodes)
                                 {

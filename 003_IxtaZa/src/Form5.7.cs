@@ -142,9 +142,9 @@ namespace IxtaZa
             treeView1.BeginUpdate();
             treeView1.Nodes.Clear();
             Dictionary<string, TreeNode> nodes = new Dictionary<string, TreeNode>();
-            TreeNode gocTN = treeView1.Nodes.Add("Node0", "Bề mặt tự nhiên");
+            TreeNode gocTN = treeView1.Nodes.Add(NodeId_GocTuNhien, "Bề mặt tự nhiên");
             gocTN.Tag = new TreeNodeData { NodeId = NodeId_GocTuNhien, Text = gocTN.Text, NodeType = "BE_MAT_TU_NHIEN_ROOT" };
-            TreeNode gocTK = treeView1.Nodes.Add("Node1", "Bề mặt thiết kế");
+            TreeNode gocTK = treeView1.Nodes.Add(NodeId_GocThietKe, "Bề mặt thiết kế");
             gocTK.Tag = new TreeNodeData { NodeId = NodeId_GocThietKe, Text = gocTK.Text, NodeType = "BE_MAT_THIET_KE_ROOT" };
             nodes[NodeId_GocTuNhien] = gocTN;
             nodes[NodeId_GocThietKe] = gocTK;

@@ -393,7 +393,7 @@ namespace IxtaZa
                                         if (progressPercent > lastPercent)
                                         {
                                             lastPercent = progressPercent;
-                                            Functions.UpdateProcess(lastPercent);
+                                            Functions.UpdateProgress(lastPercent);
                                         }
                                     }
                                     colCount++;

@@ -413,7 +413,7 @@ namespace IxtaZa
                         // The layer's entities are reset to ByLayer line weight before the layer
                         // is dropped from the stored list, presumably undoing a highlight applied
                         // when it was added.
-                        Functions.Set_LineWeight_Ent_2(selectedItem, LineWeight.ByLayer);
+                        Functions.Set_LineWeight_TheoLayer(selectedItem, LineWeight.ByLayer);
                         CL_Xrecord.RemoveLayerFromXrecordByNameWithKey(tr, db, ed, selectedItem, "SYVENIX_Layers_BMTN");
                         // The list box is rebuilt from the stored key, not edited in place, so it
                         // always mirrors what is saved in the drawing.
@@ -469,7 +469,7 @@ namespace IxtaZa
                     {
                         // Lấy giá trị của mục được chọn trong ListBox
                         string selectedItem = listBox2.SelectedItem.ToString();
-                        Functions.Set_LineWeight_Ent_2(selectedItem, LineWeight.ByLayer);
+                        Functions.Set_LineWeight_TheoLayer(selectedItem, LineWeight.ByLayer);
                         CL_Xrecord.RemoveLayerFromXrecordByNameWithKey(tr, db, ed, selectedItem, "SYVENIX_Layers_BMTK");
                         // Same rebuild from storage as for the natural-surface list.
                         List<string> danhsachxoa = CL_Xrecord.LoadStringArrayWithKey("SYVENIX_Layers_BMTK");

@@ -838,7 +838,7 @@ namespace IxtaZa
                 using (Transaction trans = db.TransactionManager.StartTransaction())
                 {
                     //Lấy dữ liệu và hiển thị vào listview
-                    Functions.DocDuLieuAnEnty_TuXRecord_NguoiDungChon();
+                    Functions.DocDuLieuAnEnt_TuXRecord_NguoiDungChon();
                 }
             }
             ed.Regen();

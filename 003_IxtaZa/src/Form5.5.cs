@@ -554,7 +554,7 @@ namespace IxtaZa
                                         if (percentage > old_percent)
                                         {
                                             old_percent = percentage;
-                                            Functions.UpdateProcess(old_percent);
+                                            Functions.UpdateProgress(old_percent);
                                         }
                                     }
                                     offsetX += Khoangcach_X;

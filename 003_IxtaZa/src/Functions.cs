@@ -185,7 +185,6 @@ namespace IxtaZa
                     if (ent is Polyline)
                     {
                         var pl = (Polyline)ent;
-                        info.colorIndex = ent.Color.ColorIndex;  // Lấy màu hiển thị
                         // A polyline with no vertices leaves startPoint, endPoint, pl and
                         // listVertex unset.
                         if (pl.NumberOfVertices > 0)
@@ -205,7 +204,6 @@ namespace IxtaZa
                     // Nếu là Line
                     else if (ent is Line)
                     {
-                        var line = (Line)ent;
                         info.startPoint = curve.StartPoint;
                         info.endPoint = curve.EndPoint;
                     }
@@ -246,10 +244,9 @@ namespace IxtaZa
                         info.textString = text.TextString;
                         // Left/baseline text keeps Position. Any other justification reports
                         // AlignmentPoint, so position is always the justification anchor.
-                        Point3d pos = (text.HorizontalMode == TextHorizontalMode.TextLeft && text.VerticalMode == TextVerticalMode.TextBase)
+                        info.position = (text.HorizontalMode == TextHorizontalMode.TextLeft && text.VerticalMode == TextVerticalMode.TextBase)
                                         ? text.Position
                                         : text.AlignmentPoint;
-                        info.position = pos;
                     }
                     else if (ent is DBPoint)
                     {
@@ -443,16 +440,16 @@ namespace IxtaZa
                 // consecutive vertices, using a tolerance of 1e-6.
                 for(int j = 0; j < a.NumberOfVertices - 1; j++)
                 {
-                    double TinhKhoangCach_AB_HuuHan_ToiDiemP_d = Math.Abs(TinhKhoangCach_AB_HuuHan_ToiDiemP(a.GetPoint3dAt(j), a.GetPoint3dAt(j + 1), list_tempts[i]));
-                    if (TinhKhoangCach_AB_HuuHan_ToiDiemP_d < 0.000001)
+                    double khoangCach = Math.Abs(TinhKhoangCach_AB_HuuHan_ToiDiemP(a.GetPoint3dAt(j), a.GetPoint3dAt(j + 1), list_tempts[i]));
+                    if (khoangCach < 0.000001)
                     {
                         a1 = true;
                     }
                 }
                 for (int j = 0; j < b.NumberOfVertices - 1; j++)
                 {
-                    double TinhKhoangCach_AB_HuuHan_ToiDiemP_d = Math.Abs(TinhKhoangCach_AB_HuuHan_ToiDiemP(b.GetPoint3dAt(j), b.GetPoint3dAt(j + 1), list_tempts[i]));
-                    if (TinhKhoangCach_AB_HuuHan_ToiDiemP_d < 0.000001)
+                    double khoangCach = Math.Abs(TinhKhoangCach_AB_HuuHan_ToiDiemP(b.GetPoint3dAt(j), b.GetPoint3dAt(j + 1), list_tempts[i]));
+                    if (khoangCach < 0.000001)
                     {
                         a2 = true;
                     }
@@ -505,13 +502,13 @@ namespace IxtaZa
                 a1 = false;
                 a2 = false;
                 Point3d pt = list_tempts[i];
-                if (is_P_trung_CuverA_VoHan(pt, a, 0.000001)) a1 = true;
+                if (is_P_trung_CurveA_VoHan(pt, a, 0.000001)) a1 = true;
                 // Kiểm tra khoảng cách từ điểm đến đoạn b có gần = 0 hay không, nếu gần = 0 thì điểm nằm trên đoạn b
                 // 1. Nearest point on b
-                Point3d nearestOnA = b.GetClosestPointTo(pt, false);
+                Point3d nearestOnB = b.GetClosestPointTo(pt, false);
 
                 // 2. Khoảng cách từ diem đến điểm trên b
-                double dist = pt.DistanceTo(nearestOnA);
+                double dist = pt.DistanceTo(nearestOnB);
                 if (dist < 0.000001) a2 = true;
                 if (a1 & a2) list_ts.Add(pt);
 

@@ -520,7 +520,7 @@ namespace IxtaZa
             foreach (NutTam nt in thuTu)
             {
                 dem++;
-                Functions.UpdateProcess((int)((double)dem / thuTu.Count * 100));
+                Functions.UpdateProgress((int)((double)dem / thuTu.Count * 100));
                 double zTN = dictZ_TN[nt.Khoa], zTK = dictZ_TK[nt.Khoa], dh = zTK - zTN;
                 double s = nt.KichThuoc > 0 ? 0.1 * nt.KichThuoc : 1.0;
 
@@ -593,7 +593,7 @@ namespace IxtaZa
             foreach (DaGiac d in dsO)
             {
                 dem++;
-                Functions.UpdateProcess((int)((double)dem / dsO.Count * 100));
+                Functions.UpdateProgress((int)((double)dem / dsO.Count * 100));
                 if (d.Vertices == null) continue;
                 double tong = 0; int soNut = 0;
                 foreach (Point3d v in d.Vertices)

@@ -36,7 +36,7 @@ namespace IxtaZa
                 // Progress is computed in double before converting to int, so it climbs 1..100
                 // rather than staying at 0 under integer division.
                 int progressPercent = (int)(((double)dem / (double)dsTamGiac.Count) *100);
-                Functions.UpdateProcess(progressPercent);
+                Functions.UpdateProgress(progressPercent);
                 Face newFace = new Face();
                 newFace.SetVertexAt(0, tg.P1);
                 newFace.SetVertexAt(1, tg.P2);

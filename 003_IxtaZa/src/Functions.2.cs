@@ -77,7 +77,7 @@ namespace IxtaZa
 
             // A null raw string passes this check and fails at Replace.
             if (raw == "") return null;
-            string resutl = "";
+            string ketQua = "";
             // "\P" is the MText paragraph code; converting it to '\n' splits the label into its
             // lines.
             raw = raw.Replace("\\P", "\n"); // thay thế ký tự xuống dòng
@@ -96,14 +96,14 @@ namespace IxtaZa
                 {
                     if (line.ToLower().Contains("km") && line.ToLower().Contains("+")) continue;
                     if (line == "" || line == null) continue;
-                    resutl = line;
+                    ketQua = line;
                     break;
                 }
             }
             else
             {
                 // nếu có nhiều dòng KM thì lấy dòng ở vị trí số 1
-                if (lines.Length > 1) resutl = lines[0];
+                if (lines.Length > 1) ketQua = lines[0];
             }
 
             // Cấu trúc text bên cao độ khống chế Bình Định
@@ -113,12 +113,12 @@ namespace IxtaZa
             // MTEXT: { CHUAN CAO MVH  LC 2.5 \PKm51  + 785 . 778 \PCote: - 0.310  }
 
 
-            string A = GetTenCoc(resutl);
+            string tenCoc = GetTenCoc(ketQua);
             // An empty result from GetTenCoc is turned into null, so callers only have to check
             // for null.
-            if (!string.IsNullOrEmpty(A))
+            if (!string.IsNullOrEmpty(tenCoc))
             {
-                return A;
+                return tenCoc;
             }
             return null;
         }
@@ -147,7 +147,6 @@ namespace IxtaZa
         }
         public static string GetLyTrinhFromMText(string raw)
         {
-            if (raw == "") return null;
             if (string.IsNullOrEmpty(raw)) return null;
             raw = raw.Replace("\\P", "\n"); // thay thế ký tự xuống dòng
             string[] lines = raw.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
@@ -486,16 +485,16 @@ namespace IxtaZa
 
             List<Curve> curves = new List<Curve>();
 
-            Region reg_clon = null;
+            Region reg_clone = null;
             try
             {
                 // Curves are taken from a clone, so the caller's region is never exploded or
                 // altered; the clone is disposed in finally even on early return.
-                reg_clon = reg_input.Clone() as Region;
-                if (reg_clon == null) return results;
+                reg_clone = reg_input.Clone() as Region;
+                if (reg_clone == null) return results;
 
                 // 1. Trích xuất các đường từ Region (giờ là của bản sao, file gốc vẫn an toàn)
-                ExtractCurvesFromRegion(reg_clon, curves);
+                ExtractCurvesFromRegion(reg_clone, curves);
 
                 if (curves.Count == 0) return results;
 
@@ -517,7 +516,7 @@ namespace IxtaZa
 
                     double firstBulge = GetBulge(startCurve);
 
-                    pl.AddVertexAt(vIdx++, new Point2d(currentPt.X, currentPt.Y), GetBulge(startCurve), 0, 0);
+                    pl.AddVertexAt(vIdx++, new Point2d(currentPt.X, currentPt.Y), firstBulge, 0, 0);
                     pl.AddVertexAt(vIdx++, new Point2d(nextPt.X, nextPt.Y), 0, 0, 0);
 
                     startCurve.Dispose();
@@ -596,8 +595,8 @@ namespace IxtaZa
             finally
             {
                 // Xóa bản sao Region sau khi đã trích xuất xong, hiện trường sạch sẽ
-                if (reg_clon != null && !reg_clon.IsDisposed)
-                    reg_clon.Dispose();
+                if (reg_clone != null && !reg_clone.IsDisposed)
+                    reg_clone.Dispose();
             }
         }
         // cat ra 1 polyline duy nbhat

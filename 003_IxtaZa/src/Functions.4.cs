@@ -112,7 +112,7 @@ namespace IxtaZa
                 pl.Layer = targetLayer;
                 // Results take the current layer and the colour index of the current colour
                 // setting, not the properties of the source outlines.
-                pl.ColorIndex = (int)db.Cecolor.ColorIndex;
+                pl.ColorIndex = db.Cecolor.ColorIndex;
 
                 DrawEntity(pl, tr, db);
             }
@@ -141,72 +141,71 @@ namespace IxtaZa
             PromptEntityResult per = ed.GetEntity(peo);
             if (per.Status != PromptStatus.OK) return;
 
-            Entity ent_tr = tr.GetObject(per.ObjectId, OpenMode.ForRead) as Entity;
-            string layer_tru = ent_tr.Layer;
-            int colorTru = ent_tr.ColorIndex;
-            ed.WriteMessage($"\n layer tổng {layer_tru}|{colorTru}");
+            Entity ent_tong = tr.GetObject(per.ObjectId, OpenMode.ForRead) as Entity;
+            string layer_tong = ent_tong.Layer;
+            int colorTong = ent_tong.ColorIndex;
+            ed.WriteMessage($"\n layer tổng {layer_tong}|{colorTong}");
             // 3. Let user select the polyline to subtract
             PromptEntityOptions peo2 = new PromptEntityOptions("\nChọn vùng bao cần loại bỏ");
             peo2.SetRejectMessage("\nVui lòng chọn đối tượng Polyline!");
             peo2.AddAllowedClass(typeof(Polyline), true);
             PromptEntityResult per2 = ed.GetEntity(peo2);
             if (per2.Status != PromptStatus.OK) return;
-            Entity ent_tong = tr.GetObject(per2.ObjectId, OpenMode.ForRead) as Entity;
-            string layer_tong = ent_tong.Layer;
-            int colorTong = ent_tong.ColorIndex;
-            ed.WriteMessage($"\n layer trừ {layer_tong}|{colorTong}");
+            Entity ent_tru = tr.GetObject(per2.ObjectId, OpenMode.ForRead) as Entity;
+            string layer_tru = ent_tru.Layer;
+            int colorTru = ent_tru.ColorIndex;
+            ed.WriteMessage($"\n layer trừ {layer_tru}|{colorTru}");
 
 
             List<EntInfo> ls = Get_Ent_Selected(tr, ed);
 
-            List<Region> ListReg_tru = new List<Region>();
             List<Region> ListReg_tong = new List<Region>();
+            List<Region> ListReg_tru = new List<Region>();
 
             foreach (EntInfo item in ls)
             {
                 if (item == null) continue;
-                if (layer_tru == item.layer && item.type == "Polyline" && colorTru == item.colorIndex)
-                {
-                    Region reg = ConvertPolylineToRegion(item.pl);
-                    ListReg_tru.Add(reg);// chuyển sang dạng region để dễ thao tác
-                }
                 if (layer_tong == item.layer && item.type == "Polyline" && colorTong == item.colorIndex)
                 {
                     Region reg = ConvertPolylineToRegion(item.pl);
-                    if (reg != null) ListReg_tong.Add(reg);
+                    ListReg_tong.Add(reg);// chuyển sang dạng region để dễ thao tác
+                }
+                if (layer_tru == item.layer && item.type == "Polyline" && colorTru == item.colorIndex)
+                {
+                    Region reg = ConvertPolylineToRegion(item.pl);
+                    if (reg != null) ListReg_tru.Add(reg);
                 }
             }
 
             // 5. Perform Boolean Subtraction
-            if (ListReg_tru.Count == 0) return;
+            if (ListReg_tong.Count == 0) return;
 
-            foreach (Region reg_tru1 in ListReg_tru)
+            foreach (Region reg_tong in ListReg_tong)
             {
-                if (reg_tru1 == null) continue;
+                if (reg_tong == null) continue;
 
                 // Each outline of the first group has every outline of the second group subtracted
                 // in turn. Every outline is then drawn as separate results.
-                foreach (Region reg_tong in ListReg_tong)
+                foreach (Region reg_tru in ListReg_tru)
                 {
                     // The region is cloned because the operand is emptied by the subtraction, and
-                    // the same reg_tong is reused against every outer region.
-                    using (Region temp = (Region)reg_tong.Clone())
+                    // the same reg_tru is reused against every outer region.
+                    using (Region temp = (Region)reg_tru.Clone())
                     {
-                        reg_tru1.BooleanOperation(BooleanOperationType.BoolSubtract, temp);
+                        reg_tong.BooleanOperation(BooleanOperationType.BoolSubtract, temp);
                     }
                 }
 
 
-                List<Polyline> result = ConvertRegionToPolylines(reg_tru1, tr, db, ed);
+                List<Polyline> result = ConvertRegionToPolylines(reg_tong, tr, db, ed);
 
                 if (result.Count == 0) ed.WriteMessage("\n Không có vùng bao nào được tạo");
 
 
                 foreach (Polyline pl in result)
                 {
-                    string targetLayer = GetCurrentLayerName(db, tr);
-                    pl.Layer = targetLayer;
-                    pl.ColorIndex = (int)db.Cecolor.ColorIndex;
+                    pl.Layer = GetCurrentLayerName(db, tr);
+                    pl.ColorIndex = db.Cecolor.ColorIndex;
 
                     DrawEntity(pl, tr, db);
                 }
@@ -214,13 +213,13 @@ namespace IxtaZa
             }
 
             // 6. Cleanup
+            foreach (Region reg_tru in ListReg_tru)
+            {
+                if (reg_tru != null) reg_tru.Dispose();
+            }
             foreach (Region reg_tong in ListReg_tong)
             {
                 if (reg_tong != null) reg_tong.Dispose();
-            }
-            foreach (Region reg_tru1 in ListReg_tru)
-            {
-                if (reg_tru1 != null) reg_tru1.Dispose();
             }
         }
         // từ layer lưu phạm vi thùng -> Tạo regionThùng
@@ -242,8 +241,8 @@ namespace IxtaZa
             }
         }
         // từ layer lưu phạm vi thùng -> Tạo regionThùng
-        // trừ region ra nhiều region
-        public static void TruRegion11(Region rg_DuongBao, Region rgLoThung)
+        // trừ một region ra khỏi region
+        public static void TruMotVungRegion(Region rg_DuongBao, Region rgLoThung)
         {
             // Single-region form of the subtraction above; rg_DuongBao is changed in place and
             // rgLoThung keeps its shape.
@@ -511,9 +510,9 @@ namespace IxtaZa
             string textDbText = null;
             string textMText = null;
 
-            Point3d? textPoseTenCoc = null;
-            Point3d? textPoseMText = null;
-            Point3d? textPoseDbText = null;
+            Point3d? textPosTenCoc = null;
+            Point3d? textPosMText = null;
+            Point3d? textPosDbText = null;
             Extents3d HopMText = new Extents3d();
             Extents3d HopDbText = new Extents3d();
             Extents3d HopTenCoc = new Extents3d();
@@ -537,7 +536,7 @@ namespace IxtaZa
                 string layer = thongTin.layer;
                 // The key is built the same way as LayerTenCoc, for example "TEXT|7", so the
                 // colour index must match exactly.
-                if (layer + "|" + thongTin.colorIndex.ToString() != LayerTenCoc) continue;
+                if (layer + "|" + thongTin.colorIndex != LayerTenCoc) continue;
 
                 string loai = thongTin.type;
                 string text = thongTin.textString;
@@ -560,7 +559,7 @@ namespace IxtaZa
                             daTimThayKmCo = true;
                             idDbText = thongTin.id;
                             textDbText = GetTenCoc(text);
-                            textPoseDbText = thongTin.position;
+                            textPosDbText = thongTin.position;
                             HopDbText = thongTin.hop;
                         }
                         else
@@ -573,7 +572,7 @@ namespace IxtaZa
                                 shortestDistDbText = d;
                                 idDbText = thongTin.id;
                                 textDbText = thongTin.textString;
-                                textPoseDbText = thongTin.position;
+                                textPosDbText = thongTin.position;
                                 HopDbText = thongTin.hop;
                             }
                         }
@@ -592,7 +591,7 @@ namespace IxtaZa
                         // The MText candidate stores the name extracted from its raw contents,
                         // which can include formatting codes.
                         textMText = GetTenCocFromMText(thongTin.textString);
-                        textPoseMText = thongTin.position;
+                        textPosMText = thongTin.position;
                         HopMText = thongTin.hop;
                     }
                 }
@@ -605,18 +604,18 @@ namespace IxtaZa
                 // empty extents box and no text.
                 if (textMText != null && textDbText != null)
                 {
-                    if (LyTrinhPos.DistanceTo(textPoseDbText.Value) < LyTrinhPos.DistanceTo(textPoseMText.Value))
+                    if (LyTrinhPos.DistanceTo(textPosDbText.Value) < LyTrinhPos.DistanceTo(textPosMText.Value))
                     {
                         tenCocId = idDbText;
                         textTenCoc = textDbText;
-                        textPoseTenCoc = textPoseDbText;
+                        textPosTenCoc = textPosDbText;
                         HopTenCoc = HopDbText;
                     }
                     else
                     {
                         tenCocId = idMText;
                         textTenCoc = textMText;
-                        textPoseTenCoc = textPoseMText;
+                        textPosTenCoc = textPosMText;
                         HopTenCoc = HopMText;
                     }
                 }
@@ -624,14 +623,14 @@ namespace IxtaZa
                 {
                     tenCocId = idDbText;
                     textTenCoc = textDbText;
-                    textPoseTenCoc = textPoseDbText;
+                    textPosTenCoc = textPosDbText;
                     HopTenCoc = HopDbText;
                 }
                 else if ((string.IsNullOrEmpty(textDbText) || textDbText == "") && (!string.IsNullOrEmpty(textMText) || textMText != ""))
                 {
                     tenCocId = idMText;
                     textTenCoc = textMText;
-                    textPoseTenCoc = textPoseMText;
+                    textPosTenCoc = textPosMText;
                     HopTenCoc = HopMText;
                 }
             }
@@ -643,8 +642,8 @@ namespace IxtaZa
             thongTinTenCoc.id = tenCocId;
             if (textTenCoc != null)
                 thongTinTenCoc.text = textTenCoc;
-            if (textPoseTenCoc != null)
-                thongTinTenCoc.position = textPoseTenCoc.Value;
+            if (textPosTenCoc != null)
+                thongTinTenCoc.position = textPosTenCoc.Value;
             thongTinTenCoc.hop = HopTenCoc;
             return thongTinTenCoc;
         }
@@ -692,7 +691,6 @@ namespace IxtaZa
             {
                 string name = prop.Name;
                 ed.WriteMessage("\n Thuộc tính "+ name);
-                Type propType = prop.PropertyType;
 
             }
         }

@@ -95,15 +95,15 @@ namespace IxtaZa
             string targetName = "Phan mem phan lop IxtaZa";
 
             // 1. Tập hợp danh sách các nhánh Registry dựa trên kiến trúc máy
-            // Dùng RegistryKey hardcoded để tránh phụ thuộc vào các thuộc tính may rủi như RegistryKeys64
-            string[] threeDisplayRegKeys =
+            // Liệt kê cả hai nhánh Uninstall (64-bit và WOW6432Node)
+            string[] uninstallRegKeys =
             {
                 @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall",
                 @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall"
             };
 
             // 2. Tìm kiếm trong HKEY_LOCAL_MACHINE (Cài cho toàn hệ thống)
-            foreach (string subKeyPath in threeDisplayRegKeys)
+            foreach (string subKeyPath in uninstallRegKeys)
             {
                 // The machine-wide hive is searched first, so a per-user install is reported only
                 // when no machine install exists.
@@ -115,7 +115,7 @@ namespace IxtaZa
             }
 
             // 3. Nếu không thấy từ Machine, tìm kiếm trong HKEY_CURRENT_USER (Cài cho riêng User)
-            foreach (string subKeyPath in threeDisplayRegKeys)
+            foreach (string subKeyPath in uninstallRegKeys)
             {
                 string version = SearchVersion(Microsoft.Win32.Registry.CurrentUser, subKeyPath, targetName);
                 if (!string.IsNullOrEmpty(version))
@@ -160,7 +160,7 @@ namespace IxtaZa
         {
             if (reg == null || reg.IsDisposed) return null;
 
-            // CÁCH MỚI (An toàn cho AutoCAD 32-bit/64-bit): Giao tiếp ActiveX động qua Type
+            // Cách 1: gọi Region.AreaProperties qua Reflection
             try
             {
                 Plane plane = reg.GetPlane();
@@ -189,7 +189,7 @@ namespace IxtaZa
             }
             catch
             {
-                // Fallback: Xử lý dự phòng qua COM gốc (Support.AcadObjectImpl) nếu Type bị hỏng
+                // Fallback: Xử lý dự phòng qua COM (reg.AcadObject) nếu Reflection thất bại
                 try
                 {
                     object acadObj = reg.AcadObject;
@@ -272,7 +272,7 @@ namespace IxtaZa
                     // Giữ nguyên bản sao của cung tròn
                     stretchedCurves.Add((Curve)curve.Clone());
                 }
-                else if (curve is Polyline pl)
+                else if (curve is Polyline)
                 {
                     Polyline newPl = (Polyline)curve.Clone();
                     for (int k = 0; k < newPl.NumberOfVertices; k++)
@@ -600,8 +600,7 @@ namespace IxtaZa
             try
             {
                 // Distance at EndParam is the full length, measured from StartParam.
-                double dist = cv.GetDistanceAtParameter(cv.EndParam);
-                return dist;
+                return cv.GetDistanceAtParameter(cv.EndParam);
             }
             catch (Autodesk.AutoCAD.Runtime.Exception)
             {
@@ -613,7 +612,7 @@ namespace IxtaZa
         {
             // 1. Dùng danh sách mới chứa kết quả cuối cùng (thay vì sửa ListCVHT gốc)
             // Điều này giúp hàm không bị xóa dữ liệu của ngưởi gọi nó.
-            List<Curve> PMCVHT = new List<Curve> { CurveGoc };
+            List<Curve> nhomCurves = new List<Curve> { CurveGoc };
 
             // 2. Queue để duyệt lan truyền (BFS) - Xử lý chuỗi kết nối dài
             Queue<Curve> qQueue = new Queue<Curve>();
@@ -645,7 +644,7 @@ namespace IxtaZa
                     if (pc.Count > 0)
                     {
                         // Nếu giao cắt => Tìm thấy thằng dính vào
-                        PMCVHT.Add(candidate); // Thêm vào kết quả
+                        nhomCurves.Add(candidate); // Thêm vào kết quả
                         qQueue.Enqueue(candidate); // Thêm vào hàng đợi tìm tiếp
                         FoundInThisStep.Add(candidate); // Đánh dấu để xóa khỏi Candidates
                     }
@@ -660,7 +659,7 @@ namespace IxtaZa
                 }
             }
 
-            return PMCVHT;
+            return nhomCurves;
         }
 
         public static List<Curve> GetNhomCurveDinhNhauNhieuNhat(List<Curve> ListCVHT)
@@ -799,9 +798,9 @@ namespace IxtaZa
             try
             {
                 // Chuyển chuỗi Hex sang Long
-                long hexDigit = long.Parse(handleStr, System.Globalization.NumberStyles.HexNumber);
+                long handleValue = long.Parse(handleStr, System.Globalization.NumberStyles.HexNumber);
                 // Tạo Handle
-                Handle handle = new Handle(hexDigit);
+                Handle handle = new Handle(handleValue);
 
                 // Lấy ObjectId
                 ObjectId id = db.GetObjectId(false, handle, 0);

@@ -9,17 +9,17 @@ namespace IxtaZa
 {
     class Main_SN
     {
-        public static List<ObjectId> TaoLuoiTamGiac(Transaction tr, Editor ed, string LayerBeMat, short Mau, List<Point3d> ListPT_RanhGioi_BeMatTK, List<Point3d> ListPT_RanhGioi_TayLuyTK_GiaoBeMatTN)
+        public static List<ObjectId> TaoLuoiTamGiac(Transaction tr, Editor ed, string LayerBeMat, short Mau, List<Point3d> dsDiem, List<Point3d> dsDiemBienNgoai)
         {
-            List<ObjectId> mtSurfaces = new List<ObjectId>();
-            // At least 3 boundary points are needed for one triangle. With fewer, an empty list is
+            List<ObjectId> faceIds = new List<ObjectId>();
+            // At least 3 points are needed for one triangle. With fewer, an empty list is
             // returned and nothing is drawn.
-            if(ListPT_RanhGioi_BeMatTK == null || ListPT_RanhGioi_BeMatTK.Count < 3)
+            if(dsDiem == null || dsDiem.Count < 3)
             {
                 System.Windows.Forms.MessageBox.Show("Không tìm thấy danh sách điểm để tạo lưới tam giác. \nVui lòng kiểm tra lại dữ liệu đầu vào.", "Không tìm thấy danh sách điểm", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
-                return mtSurfaces;
+                return faceIds;
             }           
-            List<TamGiac> dsTamGiac = Functions_SN.TaoListTamGiac(ListPT_RanhGioi_BeMatTK, ListPT_RanhGioi_TayLuyTK_GiaoBeMatTN, true);
+            List<TamGiac> dsTamGiac = Functions_SN.TaoListTamGiac(dsDiem, dsDiemBienNgoai, true);
             
             Database db = ed.Document.Database;
             BlockTable bt = tr.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
@@ -35,7 +35,7 @@ namespace IxtaZa
                 dem++;
                 // Progress is computed in double before converting to int, so it climbs 1..100
                 // rather than staying at 0 under integer division.
-                int progressPercent = (int)(((double)dem / (double)dsTamGiac.Count) *100);
+                int progressPercent = (int)(((double)dem / dsTamGiac.Count) *100);
                 Functions.UpdateProgress(progressPercent);
                 Face newFace = new Face();
                 newFace.SetVertexAt(0, tg.P1);
@@ -47,10 +47,10 @@ namespace IxtaZa
 
                 btr.AppendEntity(newFace);
                 tr.AddNewlyCreatedDBObject(newFace, true);
-                mtSurfaces.Add(newFace.Id);
+                faceIds.Add(newFace.Id);
             }
             ed.WriteMessage(string.Format("\nĐã dựng xong bề mặt với {0} tam giác.", dsTamGiac.Count));
-            return mtSurfaces;
+            return faceIds;
         }
     }
     public class TamGiac

@@ -59,8 +59,7 @@ namespace IxtaZa
                         // Loading from bytes keeps the DLL file unlocked. The assembly then has no
                         // load location, and it loads into a separate context from a path-based
                         // load.
-                        byte[] bytes = File.ReadAllBytes(pathDll);
-                        return Assembly.Load(bytes);
+                        return Assembly.Load(File.ReadAllBytes(pathDll));
                     }
                 }
             }
@@ -82,7 +81,7 @@ namespace IxtaZa
             }
             catch (System.Exception e)
             {
-                MessageBox.Show("Có lỗi xảy ra: " + e.ToString(), "Lỗi Hệ Thống");
+                MessageBox.Show("Có lỗi xảy ra: " + e, "Lỗi Hệ Thống");
             }
         }
 
@@ -141,8 +140,6 @@ namespace IxtaZa
             
             if (saveDialog.ShowDialog() != DialogResult.OK) return;
 
-            string finalFilePath = saveDialog.FileName;
-
             // ---------------- BẮT ĐẦU GHI EXCEL ----------------
             using (ExcelPackage package = new ExcelPackage(sourceFile))
             {
@@ -160,7 +157,7 @@ namespace IxtaZa
 
                 int currentRow_R1 = 1;
                 
-                int currentRow_R2 = 1;
+                int currentRow_C2 = 1;
 
                 // 3. Lấy Worksheet và Names
                 ExcelWorksheet wsTH = package.Workbook.Worksheets["Tổng hợp"];
@@ -174,7 +171,7 @@ namespace IxtaZa
                 var rng_sh_cell_dinh1 = package.Workbook.Names["sh_cell_dinh1"];
 
                 // Tính toán số lượng đỉnh
-                int countTemp = int.MinValue;
+                int maxNodesPerCell = int.MinValue;
                 // Finds the largest number of nodes that touch one cell, across all lots. The
                 // sheet gets enough node columns for the busiest cell.
                 foreach(string tenLoDat in listTenLoDat)
@@ -184,20 +181,20 @@ namespace IxtaZa
                         if (cell.TenLoDat != tenLoDat) continue;
                         else
                         {
-                            int temp = 0;
+                            int nodesInCell = 0;
                             foreach (var nod in li_node_data)
                             {
-                                if (nod.listCellName.Contains(cell.Name) && nod.TenLoDat == tenLoDat) temp++;
+                                if (nod.listCellName.Contains(cell.Name) && nod.TenLoDat == tenLoDat) nodesInCell++;
                             }
-                            if (temp > countTemp) countTemp = temp;
+                            if (nodesInCell > maxNodesPerCell) maxNodesPerCell = nodesInCell;
                         }
                     }
                 }
 
                 // Each node after the first needs two extra columns (natural and design level).
-                // With at most 4 nodes per cell, 6 columns go in at column 8. countTemp stays
+                // With at most 4 nodes per cell, 6 columns go in at column 8. maxNodesPerCell stays
                 // int.MinValue only when there are no cells, and that case returns earlier.
-                int countAdd = (countTemp - 1) * 2;
+                int countAdd = (maxNodesPerCell - 1) * 2;
                 wsC.InsertColumn(8, countAdd, 7);
                 for(int iterCol=8; iterCol<8+countAdd; iterCol++)
                 {
@@ -206,7 +203,7 @@ namespace IxtaZa
                 }
                     
                 int col_dinh1 = 8;
-                for (int i = 0; i < countTemp - 1; i++)
+                for (int i = 0; i < maxNodesPerCell - 1; i++)
                 {
                     if (rng_sh_cell_dinh1 != null)
                     {
@@ -257,24 +254,24 @@ namespace IxtaZa
                         if (cell.TenLoDat != tenLoDat) continue; 
 
                         // Công thức S(+) và V(+)
-                        string addressADaoTron = wsC.Cells[currentRow_C1, col_DH].Address;
-                        string addressVDaoTron = wsC.Cells[currentRow_C1, col_Sdao].Address;
-                        string addressGiaoBeMat = wsC.Cells[currentRow_C1, col_Sdap].Address;
+                        string addressDH = wsC.Cells[currentRow_C1, col_DH].Address;
+                        string addressSdao = wsC.Cells[currentRow_C1, col_Sdao].Address;
+                        string addressSdap = wsC.Cells[currentRow_C1, col_Sdap].Address;
 
                         bool is_viet = false; // tùy chỉnh: nếu viết thì sẽ đánh dấu hoàn thành
                         
                         // Trường hợp V < 0
                         if (cell.Volume < 0 && is_dap == false)
                         {
-                            wsC.Cells[currentRow_C1, 9+countAdd].Value = Math.Round(cell.Area, lamTron, MidpointRounding.AwayFromZero);
-                            wsC.Cells[currentRow_C1, 10+countAdd].Formula = string.Format("ROUND({0}*{1},{2})", addressADaoTron, addressVDaoTron, lamTron);
+                            wsC.Cells[currentRow_C1, col_Sdao].Value = Math.Round(cell.Area, lamTron, MidpointRounding.AwayFromZero);
+                            wsC.Cells[currentRow_C1, col_Vdao].Formula = string.Format("ROUND({0}*{1},{2})", addressDH, addressSdao, lamTron);
                             is_viet = true;
                         }
                         // Trường hợp V > 0
                         if (cell.Volume > 0 && is_dao == false)
                         {
-                            wsC.Cells[currentRow_C1, 11+countAdd].Value = Math.Round(cell.Area, lamTron, MidpointRounding.AwayFromZero);
-                            wsC.Cells[currentRow_C1, 12+countAdd].Formula = string.Format("ROUND({0}*{1},{2})", addressADaoTron, addressGiaoBeMat, lamTron);
+                            wsC.Cells[currentRow_C1, col_Sdap].Value = Math.Round(cell.Area, lamTron, MidpointRounding.AwayFromZero);
+                            wsC.Cells[currentRow_C1, col_Vdap].Formula = string.Format("ROUND({0}*{1},{2})", addressDH, addressSdap, lamTron);
                             is_viet = true;
                         }
 
@@ -304,7 +301,7 @@ namespace IxtaZa
                             wsC.Cells[currentRow_C1, 3].Value = cell.Name;
                             wsC.Cells[currentRow_C1, 4].Value = cell.Row;
                             wsC.Cells[currentRow_C1, 5].Value = Functions_SN.ConvertNumberToText(cell.Col);
-                            wsC.Cells[currentRow_C1, 8 + countAdd].Value = Math.Round(cell.DH, lamTron, MidpointRounding.AwayFromZero);
+                            wsC.Cells[currentRow_C1, col_DH].Value = Math.Round(cell.DH, lamTron, MidpointRounding.AwayFromZero);
 
                             currentRow_C1++;
                             count_4++;
@@ -360,9 +357,8 @@ namespace IxtaZa
                         listCols.Add(cellInSheetR.Col);
                     }
 
-                    // Sheet Cột (R)
+                    // Sheet Hàng (R)
                     int count_rc_2 = 1;
-                    int R_C1 = currentRow_R1;
 
                     if (rng_sh_header_row != null)
                     {
@@ -435,12 +431,12 @@ namespace IxtaZa
 
                     if (rng_sh_header_col != null)
                     {
-                        Functions_Epplus.CopyRange(rng_sh_header_col, wsC2.Cells[currentRow_R2, 1]);
+                        Functions_Epplus.CopyRange(rng_sh_header_col, wsC2.Cells[currentRow_C2, 1]);
                     }
-                    wsC2.Cells[currentRow_R2, 1].Value = "BẢNG KHỐI LƯỢNG THEO CỘT - " + tenLoDat.ToUpper();
-                    currentRow_R2 += rng_sh_header_col.Rows;
+                    wsC2.Cells[currentRow_C2, 1].Value = "BẢNG KHỐI LƯỢNG THEO CỘT - " + tenLoDat.ToUpper();
+                    currentRow_C2 += rng_sh_header_col.Rows;
 
-                    int C_C2_Body = currentRow_R2;
+                    int C_C2_Body = currentRow_C2;
 
                     foreach (int colVal in listCols)
                     {
@@ -469,31 +465,31 @@ namespace IxtaZa
                             }
                         }
 
-                        wsC2.Cells[currentRow_R2, 1].Value = count_rc_3;
+                        wsC2.Cells[currentRow_C2, 1].Value = count_rc_3;
                         // Column letters are written as text with the same conversion used for
                         // column E of the per-cell sheet, so SUMIF can match the keys.
-                        wsC2.Cells[currentRow_R2,2].Value = Functions_SN.ConvertNumberToText(colVal);
-                        wsC2.Cells[currentRow_R2,3].Value = count_rc_4;
-                        wsC2.Cells[currentRow_R2,4].Formula = string.Format("ROUND(SUMIF(range_col_{0},B{1},S_dao_{2}),{3})", tenLoHopLe, currentRow_R2, tenLoHopLe, lamTron);
-                        wsC2.Cells[currentRow_R2,5].Formula = string.Format("ROUND(SUMIF(range_col_{0},B{1},V_dao_{2}),{3})", tenLoHopLe, currentRow_R2, tenLoHopLe, lamTron);
-                        wsC2.Cells[currentRow_R2,6].Formula = string.Format("ROUND(SUMIF(range_col_{0},B{1},S_dap_{2}),{3})", tenLoHopLe, currentRow_R2, tenLoHopLe, lamTron);
-                        wsC2.Cells[currentRow_R2,7].Formula = string.Format("ROUND(SUMIF(range_col_{0},B{1},V_dap_{2}),{3})", tenLoHopLe, currentRow_R2, tenLoHopLe, lamTron);
+                        wsC2.Cells[currentRow_C2,2].Value = Functions_SN.ConvertNumberToText(colVal);
+                        wsC2.Cells[currentRow_C2,3].Value = count_rc_4;
+                        wsC2.Cells[currentRow_C2,4].Formula = string.Format("ROUND(SUMIF(range_col_{0},B{1},S_dao_{2}),{3})", tenLoHopLe, currentRow_C2, tenLoHopLe, lamTron);
+                        wsC2.Cells[currentRow_C2,5].Formula = string.Format("ROUND(SUMIF(range_col_{0},B{1},V_dao_{2}),{3})", tenLoHopLe, currentRow_C2, tenLoHopLe, lamTron);
+                        wsC2.Cells[currentRow_C2,6].Formula = string.Format("ROUND(SUMIF(range_col_{0},B{1},S_dap_{2}),{3})", tenLoHopLe, currentRow_C2, tenLoHopLe, lamTron);
+                        wsC2.Cells[currentRow_C2,7].Formula = string.Format("ROUND(SUMIF(range_col_{0},B{1},V_dap_{2}),{3})", tenLoHopLe, currentRow_C2, tenLoHopLe, lamTron);
                         
                         count_rc_3 += 1;
-                        currentRow_R2 += 1;
+                        currentRow_C2 += 1;
                     }
 
-                    wsC2.Cells[currentRow_R2, 1].Value = "Tổng";
-                    wsC2.Cells[currentRow_R2, 4].Formula = $"SUM(D{C_C2_Body}:D{currentRow_R2 - 1})";
-                    wsC2.Cells[currentRow_R2, 5].Formula = $"SUM(E{C_C2_Body}:E{currentRow_R2 - 1})";
-                    wsC2.Cells[currentRow_R2, 6].Formula = $"SUM(F{C_C2_Body}:F{currentRow_R2 - 1})";
-                    wsC2.Cells[currentRow_R2, 7].Formula = $"SUM(G{C_C2_Body}:G{currentRow_R2 - 1})";
-                    wsC2.Row(currentRow_R2).Style.Font.Bold = true;
+                    wsC2.Cells[currentRow_C2, 1].Value = "Tổng";
+                    wsC2.Cells[currentRow_C2, 4].Formula = $"SUM(D{C_C2_Body}:D{currentRow_C2 - 1})";
+                    wsC2.Cells[currentRow_C2, 5].Formula = $"SUM(E{C_C2_Body}:E{currentRow_C2 - 1})";
+                    wsC2.Cells[currentRow_C2, 6].Formula = $"SUM(F{C_C2_Body}:F{currentRow_C2 - 1})";
+                    wsC2.Cells[currentRow_C2, 7].Formula = $"SUM(G{C_C2_Body}:G{currentRow_C2 - 1})";
+                    wsC2.Row(currentRow_C2).Style.Font.Bold = true;
 
-                    var rng_C2 = wsC2.Cells[C_C2_Body, 1, currentRow_R2, endCol_C];
+                    var rng_C2 = wsC2.Cells[C_C2_Body, 1, currentRow_C2, endCol_C];
                     Functions_Epplus.KeBang(rng_C2);
                     Functions_Epplus.ToMauXenKe(rng_C2);
-                    currentRow_R2 = currentRow_R2+2;
+                    currentRow_C2 = currentRow_C2+2;
                     
                     // Ghi sheet tổng hợp
 
@@ -524,7 +520,7 @@ namespace IxtaZa
 
                 // Canh giữa
                 var rngC1 = wsC.Cells[4, 1, currentRow_C1, 5];
-                var rngC2_Canh = wsC2.Cells[3, 1, currentRow_R2, 3];
+                var rngC2_Canh = wsC2.Cells[3, 1, currentRow_C2, 3];
                 var rngR2 = wsR.Cells[3, 1, currentRow_R1, 3];
                 var rngTH = wsTH.Cells[3, 1, currentRow_TH, 2];
 
@@ -539,7 +535,7 @@ namespace IxtaZa
                     var rnC = wsC.Cells[4, 6, currentRow_C1, endCol_C_Header];
                     Functions_Epplus.DinhDangSo(rnC, str_number_format);
 
-                    var rngC2 = wsC2.Cells[3, 4, currentRow_R2, endCol_C];
+                    var rngC2 = wsC2.Cells[3, 4, currentRow_C2, endCol_C];
                     Functions_Epplus.DinhDangSo(rngC2, str_number_format);
 
                     var rngR = wsR.Cells[3, 4, currentRow_R1, endCol_R];
@@ -556,7 +552,7 @@ namespace IxtaZa
                 var rng2 = wsR.Cells[2, 1, currentRow_R1, endCol_R];
                 Functions_Epplus.AutoFitColumns(rng2, 13d);
 
-                var rng2_C = wsC2.Cells[2, 1, currentRow_R2, endCol_C];
+                var rng2_C = wsC2.Cells[2, 1, currentRow_C2, endCol_C];
                 Functions_Epplus.AutoFitColumns(rng2_C, 13d);
 
                 var rng4 = wsTH.Cells[2, 1, currentRow_TH, endCol_T];

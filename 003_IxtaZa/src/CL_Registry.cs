@@ -300,12 +300,12 @@ namespace IxtaZa
         public static void DangKyKhoiDongChoMoiPhienBanCad()
         {
             // Lấy thư mục chứa Loader động
-            string assemblyDir = Assembly.GetExecutingAssembly().Location;
+            string assemblyPath = Assembly.GetExecutingAssembly().Location;
 
-            if (string.IsNullOrEmpty(assemblyDir))
+            if (string.IsNullOrEmpty(assemblyPath))
                 return;
 
-            string currentDir = Path.GetDirectoryName(assemblyDir);
+            string assemblyFolder = Path.GetDirectoryName(assemblyPath);
 
             string appKeyName = "HKPL";
             string baseKeyPath = @"Software\Autodesk\AutoCAD";
@@ -322,7 +322,7 @@ namespace IxtaZa
 
                 // Lấy version số để quyết định Loader phù hợp
                 string versionNumber = version.Replace("R", "").Split('.')[0];
-                string AppLoader = null;
+                string loaderPath = null;
 
 
 
@@ -332,11 +332,11 @@ namespace IxtaZa
                 int.TryParse(versionNumber, out int vNum);
                 if (vNum <= 18) // Đến 2011
                 {
-                    AppLoader = Path.Combine(currentDir , "Loader.NET35.dll");
+                    loaderPath = Path.Combine(assemblyFolder , "Loader.NET35.dll");
                 }
                 else // Từ 2012 trở đi
                 {
-                    AppLoader = Path.Combine(currentDir, "Loader.NET48.dll");
+                    loaderPath = Path.Combine(assemblyFolder, "Loader.NET48.dll");
                 }
 
 
@@ -349,8 +349,8 @@ namespace IxtaZa
 
                     // CreateSubKey also makes a missing Applications level and reuses an existing
                     // HKPL key.
-                    string appsPath = $@"Software\Autodesk\AutoCAD\{version}\{prod}\Applications\{appKeyName}";
-                    RegistryKey appKey = Registry.CurrentUser.CreateSubKey(appsPath);
+                    string appKeyPath = $@"Software\Autodesk\AutoCAD\{version}\{prod}\Applications\{appKeyName}";
+                    RegistryKey appKey = Registry.CurrentUser.CreateSubKey(appKeyPath);
 
                     if (appKey == null)
                         continue;
@@ -361,7 +361,7 @@ namespace IxtaZa
                     appKey.SetValue("DESCRIPTION", "Norralia AutoCAD Plugin");
                     appKey.SetValue("LOADCTRLS", 14, Microsoft.Win32.RegistryValueKind.DWord);
                     appKey.SetValue("MANAGED", 1, Microsoft.Win32.RegistryValueKind.DWord);
-                    appKey.SetValue("LOADER", AppLoader, Microsoft.Win32.RegistryValueKind.String);
+                    appKey.SetValue("LOADER", loaderPath, Microsoft.Win32.RegistryValueKind.String);
 
                     appKey.Close();
                 }
@@ -658,17 +658,6 @@ namespace IxtaZa
                     key.SetValue("sTimeFormat", "h:mm:ss tt");
                     key.SetValue("sThousand", ",");
                     key.SetValue("sYearMonth", "MMMM yyyy");
-                    key.SetValue("iCountry", "1");
-                    key.SetValue("iCountry", "1");
-                    key.SetValue("iCountry", "1");
-                    key.SetValue("iCountry", "1");
-                    key.SetValue("iCountry", "1");
-                    key.SetValue("iCountry", "1");
-                    key.SetValue("iCountry", "1");
-                    key.SetValue("iCountry", "1");
-                    key.SetValue("iCountry", "1");
-                    key.SetValue("iCountry", "1");
-                    key.SetValue("iCountry", "1");
                     key.Close();
 
                     MessageBox.Show("\nĐã chuyển format hệ điều hành sang English (United States).\nBạn nên đăng xuất hoặc khởi động lại để áp dụng thay đổi.");

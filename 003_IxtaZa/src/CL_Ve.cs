@@ -362,10 +362,7 @@ namespace IxtaZa {
                     blockTableRecord.AppendEntity(pointObject);
                     trans.AddNewlyCreatedDBObject(pointObject, true);
 
-                    double x = item.X + size;
-                    double y = item.Y;
-                    double z = item.Z;
-                    Point3d ptTextInsert1 = new Point3d(x, y, z);
+                    Point3d ptTextInsert1 = new Point3d(item.X + size, item.Y, item.Z);
                     DBText Text_Note1 = new DBText
                     {
                         Position = ptTextInsert1,
@@ -400,7 +397,7 @@ namespace IxtaZa {
 
                 SetSystemVariable("PDMODE", 34);
                 SetSystemVariable("PDSIZE", size);
-                // The layer has to exist before line 356 assigns it by name; it is created inside
+                // The layer has to exist before pointObject.Layer assigns it by name; it is created inside
                 // the same transaction so it is committed, or dropped, together with the points.
                 Functions.TaoLayerNeuChuaCo(trans, db, Layer, 8);
                 foreach (var item in ListPoint3d)

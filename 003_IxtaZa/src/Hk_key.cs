@@ -23,12 +23,8 @@ namespace IxtaZa
         public const string SYVENIX_LuoiOvuong_GocXoay = "SYVENIX_LuoiOvuong_GocXoay";
         public const string SYVENIX_LuoiOvuong_SizeCell_X = "SYVENIX_LuoiOvuong_SizeCell_X";
         public const string SYVENIX_LuoiOvuong_SizeCell_Y = "SYVENIX_LuoiOvuong_SizeCell_Y";
-        /// <summary>
-        /// The member name says input but the stored value does not; the value, not the name, is
-        /// what must stay stable.
-        /// </summary>
-        public const string SYVENIX_Layers_input_BMTN = "SYVENIX_Layers_BMTN";
-        public const string SYVENIX_Layers_input_BMTK = "SYVENIX_Layers_BMTK";
+        public const string SYVENIX_Layers_BMTN = "SYVENIX_Layers_BMTN";
+        public const string SYVENIX_Layers_BMTK = "SYVENIX_Layers_BMTK";
         public const string SYVENIX_Layers_ChanTaLuy = "SYVENIX_Layers_ChanTaLuy";
         public const string SYVENIX_Layer_TaoDuongBaoOVuong = "SYVENIX_Layer_TaoDuongBaoOVuong";
         public const string SYVENIX_CellInfo_An_DaGiac = "SYVENIX_CellInfo_An_DaGiac";

@@ -4,8 +4,7 @@ using System.Windows.Forms;
 namespace IxtaZa
 {
     /// <summary>
-    /// Holder of the list helper RefreshData calls (the rest of this other program's Form1 is not
-    /// part of this tool).
+    /// Holder of the list helper RefreshData calls.
     /// </summary>
     public static class Form1
     {

@@ -284,8 +284,8 @@ namespace IxtaZa.Tests
 
         static int[] Vuong(int x, int y, int col, int row) => new[] { x, y, x + 10, y, x + 10, y + 10, x, y + 10, col, row };
 
-        // Natural and design meshes over (-5..25)² through Main_SN, and the grid cells as Form5.5 writes them
-        // (closed polyline on SYVENIX_Layer_LuoiOvuong with its DaGiac), read back as Form5.6 does.
+        // Natural and design meshes over (-5..25)² through Main_SN, and the grid cells as Form5.TreeGrid writes them
+        // (closed polyline on SYVENIX_Layer_LuoiOvuong with its DaGiac), read back as Form5.MenusAndAccount does.
         static (List<TamGiac>, List<TamGiac>, List<DaGiac>) LuoiVaO(Document doc, Transaction tr, Func<double, double> zTN, Func<double, double> zTK, params int[][] cells)
         {
             Database db = doc.Database;
